@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UIElements;
+
+public class SourceFluxBehaviour : PropBehaviour {
+    public SourceFluxBehaviour() : base(PropPrototypeId.SourceFlux) { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SourceMultiOperationsBehavior : MultiSourceBehaviour {
+    public SourceMultiOperationsBehavior() : base(PropPrototypeId.SourceMultiOperations) {
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UIElements;
+
+public class SourceSingleBehaviour : PropBehaviour {
+    public FluidPrototypeId editorOnly_fluidType = FluidPrototypeId.Spark;
+    
+    public SourceSingleBehaviour() : base(PropPrototypeId.SourceSingle) { }
+
+    public PropHandle GetHandle() {
+        return propHandle;
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SourceSparkBehaviour : MultiSourceBehaviour {
+    public SourceSparkBehaviour() : base(PropPrototypeId.SourceSpark) { }
+}

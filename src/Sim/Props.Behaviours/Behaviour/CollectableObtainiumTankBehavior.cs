@@ -1,0 +1,7 @@
+public class CollectableObtainiumTankBehavior : MultiPartCollectable
+{
+	public CollectableObtainiumTankBehavior()
+		: base(PropPrototypeId.CollectableObtainiumTank)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public class CollectableOrbReactorBehaviour : MultiPartCollectable
+{
+	public CollectableOrbReactorBehaviour()
+		: base(PropPrototypeId.CollectableOrbReactor)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public class CollectablePowerCellBehavior : CollectableItemBehavior
+{
+	public CollectablePowerCellBehavior()
+		: base(PropPrototypeId.CollectablePowerCell)
+	{
+	}
+}

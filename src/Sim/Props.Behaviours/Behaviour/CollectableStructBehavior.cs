@@ -1,0 +1,12 @@
+public class CollectableStructBehavior : DeconstructableSingleItemBehavior
+{
+	public CollectableStructBehavior()
+		: base(PropPrototypeId.CollectableStruct)
+	{
+	}
+
+	public override CrosshairStyle GetCrosshairStyle()
+	{
+		return CrosshairStyle.DeconstructHold;
+	}
+}
