@@ -66,6 +66,10 @@ public static class PropLogic
             case PropPrototypeId.VoidKeyMaker:
             case PropPrototypeId.Enumerator:
             case PropPrototypeId.Keysmith:
+            case PropPrototypeId.SocketStation:
+            case PropPrototypeId.TankDrainer:
+            case PropPrototypeId.Recycler:
+            case PropPrototypeId.BioVat:
                 prop->data.slotCrafter.nextMakeTick = ulong.MaxValue;
                 prop->data.slotCrafter.recipe = -1;
                 trySetSlotCrafterRecipe(world, prop, 0);

@@ -1,3 +1,4 @@
+using UnityEngine.UIElements;
 using static InventoryItemPrototypes;
 using static Unity.Mathematics.math;
 

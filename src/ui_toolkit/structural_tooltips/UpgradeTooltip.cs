@@ -1,4 +1,3 @@
-using Data;
 using static PiperMain;
 using UnityEngine.UIElements;
 using static PropPrototypes;
@@ -91,7 +90,7 @@ public class UpgradeTooltip : TooltipElement
         // Locked Label
         if (upgradeSlot.researchId != 0)
         {
-            Data.Constants.researchDescriptions.TryGetValue(upgradeSlot.researchId, out var researchInfo);
+            Constants.researchDescriptions.TryGetValue(upgradeSlot.researchId, out var researchInfo);
             string researchName = researchInfo?.name ?? upgradeSlot.researchId.ToString();
             tooltip._researchPill = new Label { name = "upgradeResearchPill", text = "Requires research: " + researchName };
             tooltip._researchPill.AddToClassList("upgrade-research-locked-pill");

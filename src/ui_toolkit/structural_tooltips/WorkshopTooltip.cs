@@ -1,4 +1,3 @@
-using Data;
 using static PiperMain;
 using UnityEngine.UIElements;
 using static PropPrototypes;

@@ -74,7 +74,7 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 			upgradeStatusElement.upgradeName = upgradeSlot.upgradeName;
 			upgradeStatusElement.upgradeDesc = upgradeSlot.desc;
 			upgradeStatusElement.SetItem(upgradeSlot.itemType);
-			upgradeStatusElement.SetActive(b: false);
+			upgradeStatusElement.SetActive(false);
 			upgradeStatusElement.SetNodeRequired(upgradeSlot.nodeIndex >= 0);
 			_upgradeElements.Add(upgradeStatusElement);
 			_propTooltip.extraContent.Add(upgradeStatusElement);

@@ -1,0 +1,9 @@
+using UnityEngine.UIElements;
+
+public class TooltipElement : VisualElement
+{
+	public TooltipElement()
+	{
+		AddToClassList("tooltip");
+	}
+}

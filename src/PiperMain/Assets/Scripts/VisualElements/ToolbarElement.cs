@@ -1,0 +1,11 @@
+using UnityEngine.UIElements;
+
+namespace VisualElements
+{
+    public class ToolbarElement : VisualElement
+    {
+        public ToolbarElement()
+        {
+        }
+    }
+}

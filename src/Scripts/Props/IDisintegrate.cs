@@ -1,0 +1,4 @@
+public interface IDisintegrate
+{
+    void Disintegrate(InteractionMode interactionMode);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ResearchNodePlacementTrigger : MonoBehaviour
+{
+    public ResearchId researchId;
+    public ResearchId enablingResearch;
+}

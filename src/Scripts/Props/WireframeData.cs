@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WireframeData : MonoBehaviour
+{
+    public Mesh triangleMesh;
+    public TextAsset complexMesh;
+}

@@ -1,0 +1,7 @@
+public class MultiPartCollectable : PropBehaviour
+{
+	public MultiPartCollectable(PropPrototypeId propPrototypeId = PropPrototypeId.None)
+		: base(propPrototypeId)
+	{
+	}
+}

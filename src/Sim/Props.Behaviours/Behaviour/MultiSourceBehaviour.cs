@@ -1,0 +1,7 @@
+public class MultiSourceBehaviour : PropBehaviour
+{
+	public MultiSourceBehaviour(PropPrototypeId propPrototypeId = PropPrototypeId.None)
+		: base(propPrototypeId)
+	{
+	}
+}

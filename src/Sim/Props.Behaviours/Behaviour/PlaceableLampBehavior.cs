@@ -1,0 +1,7 @@
+public class PlaceableLampBehavior : PropBehaviour
+{
+	public PlaceableLampBehavior(PropPrototypeId propPrototypeId = PropPrototypeId.PlaceableLamp)
+		: base(propPrototypeId)
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+public struct NetUid
+{
+    public Guid guid;
+
+    public NetUid(Guid guid)
+    {
+        this.guid = guid;
+    }
+}

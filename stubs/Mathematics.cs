@@ -1,0 +1,7 @@
+// Stand-in for Unity.Mathematics (Unity package): the fragment imports `math` statically but calls none of it.
+namespace Unity.Mathematics
+{
+    public static class math
+    {
+    }
+}

@@ -1,0 +1,263 @@
+// Stand-in for UnityEngine.UIElements.VisualElement (Unity UI Toolkit): the element tree, class list, inline style, scheduler and a text dump of the visible tree.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine.UIElements
+{
+    public class VisualElement
+    {
+        public struct Hierarchy
+        {
+            private readonly VisualElement owner;
+
+            internal Hierarchy(VisualElement owner)
+            {
+                this.owner = owner;
+            }
+
+            public IEnumerable<VisualElement> Children()
+            {
+                return owner.Children();
+            }
+        }
+
+        private readonly List<VisualElement> children = new List<VisualElement>();
+        private readonly List<string> classes = new List<string>();
+        private readonly InlineStyle inlineStyle = new InlineStyle();
+
+        public string name { get; set; }
+        public string tooltip { get; set; }
+        public VisualElement parent { get; private set; }
+        public IStyle style => inlineStyle;
+        public IVisualElementScheduler schedule => new Scheduler(this);
+        public Hierarchy hierarchy => new Hierarchy(this);
+        public int childCount => children.Count;
+        public VisualElement this[int index] => children[index];
+
+        public void Add(VisualElement child)
+        {
+            Insert(children.Count, child);
+        }
+
+        public void Insert(int index, VisualElement child)
+        {
+            if (child.parent == this && children.IndexOf(child) < index)
+            {
+                index--;
+            }
+            child.RemoveFromHierarchy();
+            children.Insert(index, child);
+            child.parent = this;
+        }
+
+        public void Remove(VisualElement child)
+        {
+            if (children.Remove(child))
+            {
+                child.parent = null;
+            }
+        }
+
+        public void RemoveFromHierarchy()
+        {
+            parent?.Remove(this);
+        }
+
+        public void Clear()
+        {
+            foreach (var child in children)
+            {
+                child.parent = null;
+            }
+            children.Clear();
+        }
+
+        public IEnumerable<VisualElement> Children()
+        {
+            return children.ToArray();
+        }
+
+        public void AddToClassList(string className)
+        {
+            if (!classes.Contains(className))
+            {
+                classes.Add(className);
+            }
+        }
+
+        public void RemoveFromClassList(string className)
+        {
+            classes.Remove(className);
+        }
+
+        public bool ClassListContains(string cls)
+        {
+            return classes.Contains(cls);
+        }
+
+        public void EnableInClassList(string className, bool enable)
+        {
+            if (enable)
+            {
+                AddToClassList(className);
+            }
+            else
+            {
+                RemoveFromClassList(className);
+            }
+        }
+
+        internal bool isShown => !(inlineStyle.display == DisplayStyle.None) && !(inlineStyle.visibility == Visibility.Hidden);
+
+        public string DumpText()
+        {
+            var sb = new StringBuilder();
+            dumpInto(sb);
+            return sb.ToString();
+        }
+
+        private void dumpInto(StringBuilder sb)
+        {
+            if (!isShown)
+            {
+                return;
+            }
+            if (this is TextElement t && !string.IsNullOrEmpty(t.text))
+            {
+                sb.Append(t.text).Append('\n');
+            }
+            foreach (var child in children)
+            {
+                child.dumpInto(sb);
+            }
+        }
+
+        private static readonly List<ScheduledItem> scheduled = new List<ScheduledItem>();
+        private static float schedulerTime;
+
+        internal static void StandInAdvanceSchedulers(float time)
+        {
+            schedulerTime = time;
+            foreach (var item in scheduled.ToArray())
+            {
+                item.update(time);
+            }
+            scheduled.RemoveAll(i => i.done);
+        }
+
+        private class Scheduler : IVisualElementScheduler
+        {
+            private readonly VisualElement element;
+
+            public Scheduler(VisualElement element)
+            {
+                this.element = element;
+            }
+
+            public IVisualElementScheduledItem Execute(Action timerUpdateEvent)
+            {
+                var item = new ScheduledItem(timerUpdateEvent, schedulerTime);
+                scheduled.Add(item);
+                return item;
+            }
+        }
+
+        private class ScheduledItem : IVisualElementScheduledItem
+        {
+            private readonly Action action;
+            private float nextRun;
+            private float interval = -1f;
+            private Func<bool> stopCondition;
+            private bool paused;
+            internal bool done;
+
+            public ScheduledItem(Action action, float now)
+            {
+                this.action = action;
+                nextRun = now;
+            }
+
+            public IVisualElementScheduledItem StartingIn(long delayMs)
+            {
+                nextRun = schedulerTime + delayMs / 1000f;
+                return this;
+            }
+
+            public IVisualElementScheduledItem Every(long intervalMs)
+            {
+                interval = intervalMs / 1000f;
+                return this;
+            }
+
+            public IVisualElementScheduledItem Until(Func<bool> stopCondition)
+            {
+                this.stopCondition = stopCondition;
+                return this;
+            }
+
+            public void Pause()
+            {
+                paused = true;
+            }
+
+            public void Resume()
+            {
+                paused = false;
+            }
+
+            internal void update(float time)
+            {
+                if (done || paused || time < nextRun)
+                {
+                    return;
+                }
+                if (stopCondition != null && stopCondition())
+                {
+                    done = true;
+                    return;
+                }
+                action();
+                if (interval < 0f)
+                {
+                    done = true;
+                }
+                else
+                {
+                    nextRun = Math.Max(nextRun + interval, time);
+                }
+            }
+        }
+    }
+
+    public interface IVisualElementScheduler
+    {
+        IVisualElementScheduledItem Execute(Action timerUpdateEvent);
+    }
+
+    public interface IVisualElementScheduledItem
+    {
+        IVisualElementScheduledItem StartingIn(long delayMs);
+        IVisualElementScheduledItem Every(long intervalMs);
+        IVisualElementScheduledItem Until(Func<bool> stopCondition);
+        void Pause();
+        void Resume();
+    }
+
+    public class TextElement : VisualElement
+    {
+        public virtual string text { get; set; } = "";
+    }
+
+    public class Label : TextElement
+    {
+        public Label()
+        {
+        }
+
+        public Label(string text)
+        {
+            this.text = text;
+        }
+    }
+}
