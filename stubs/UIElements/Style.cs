@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UIElements inline styles (Unity UI Toolkit): IStyle and the StyleEnum/StyleColor/StyleFloat/StyleLength values.
+// Stand-in for UnityEngine.UIElements inline styles (Unity UI Toolkit): IStyle and the StyleEnum/StyleColor values.
 using System;
 
 namespace UnityEngine.UIElements
@@ -26,10 +26,6 @@ namespace UnityEngine.UIElements
         StyleEnum<DisplayStyle> display { get; set; }
         StyleEnum<Visibility> visibility { get; set; }
         StyleColor color { get; set; }
-        StyleColor backgroundColor { get; set; }
-        StyleFloat opacity { get; set; }
-        StyleLength width { get; set; }
-        StyleLength height { get; set; }
     }
 
     internal class InlineStyle : IStyle
@@ -37,10 +33,6 @@ namespace UnityEngine.UIElements
         public StyleEnum<DisplayStyle> display { get; set; } = StyleKeyword.Null;
         public StyleEnum<Visibility> visibility { get; set; } = StyleKeyword.Null;
         public StyleColor color { get; set; } = StyleKeyword.Null;
-        public StyleColor backgroundColor { get; set; } = StyleKeyword.Null;
-        public StyleFloat opacity { get; set; } = StyleKeyword.Null;
-        public StyleLength width { get; set; } = StyleKeyword.Null;
-        public StyleLength height { get; set; } = StyleKeyword.Null;
     }
 
     public struct StyleEnum<T> where T : struct, IConvertible
@@ -90,69 +82,5 @@ namespace UnityEngine.UIElements
 
         public static implicit operator StyleColor(Color v) => new StyleColor(v);
         public static implicit operator StyleColor(StyleKeyword keyword) => new StyleColor(keyword);
-    }
-
-    public struct StyleFloat
-    {
-        public float value;
-        public StyleKeyword keyword;
-
-        public StyleFloat(float v)
-        {
-            value = v;
-            keyword = StyleKeyword.Undefined;
-        }
-
-        public StyleFloat(StyleKeyword keyword)
-        {
-            value = 0f;
-            this.keyword = keyword;
-        }
-
-        public static implicit operator StyleFloat(float v) => new StyleFloat(v);
-        public static implicit operator StyleFloat(StyleKeyword keyword) => new StyleFloat(keyword);
-    }
-
-    public enum LengthUnit
-    {
-        Pixel,
-        Percent
-    }
-
-    public struct Length
-    {
-        public float value;
-        public LengthUnit unit;
-
-        public Length(float value, LengthUnit unit = LengthUnit.Pixel)
-        {
-            this.value = value;
-            this.unit = unit;
-        }
-
-        public static Length Percent(float value) => new Length(value, LengthUnit.Percent);
-        public static implicit operator Length(float value) => new Length(value);
-    }
-
-    public struct StyleLength
-    {
-        public Length value;
-        public StyleKeyword keyword;
-
-        public StyleLength(Length v)
-        {
-            value = v;
-            keyword = StyleKeyword.Undefined;
-        }
-
-        public StyleLength(StyleKeyword keyword)
-        {
-            value = default;
-            this.keyword = keyword;
-        }
-
-        public static implicit operator StyleLength(float v) => new StyleLength(v);
-        public static implicit operator StyleLength(Length v) => new StyleLength(v);
-        public static implicit operator StyleLength(StyleKeyword keyword) => new StyleLength(keyword);
     }
 }

@@ -11,11 +11,6 @@ namespace UnityEngine.UIElements
             return all.Count > 0 ? all[0] : null;
         }
 
-        public static VisualElement Q(this VisualElement e, string name = null, string className = null)
-        {
-            return e.Q<VisualElement>(name, className);
-        }
-
         public static UQueryBuilder<T> Query<T>(this VisualElement e, string name = null, string className = null) where T : VisualElement
         {
             return new UQueryBuilder<T>(e, name, className);

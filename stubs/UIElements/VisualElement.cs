@@ -30,38 +30,14 @@ namespace UnityEngine.UIElements
         public string tooltip { get; set; }
         public VisualElement parent { get; private set; }
         public IStyle style => inlineStyle;
-        public IVisualElementScheduler schedule => new Scheduler(this);
+        public IVisualElementScheduler schedule => scheduler;
         public Hierarchy hierarchy => new Hierarchy(this);
-        public int childCount => children.Count;
-        public VisualElement this[int index] => children[index];
 
         public void Add(VisualElement child)
         {
-            Insert(children.Count, child);
-        }
-
-        public void Insert(int index, VisualElement child)
-        {
-            if (child.parent == this && children.IndexOf(child) < index)
-            {
-                index--;
-            }
-            child.RemoveFromHierarchy();
-            children.Insert(index, child);
+            child.parent?.children.Remove(child);
+            children.Add(child);
             child.parent = this;
-        }
-
-        public void Remove(VisualElement child)
-        {
-            if (children.Remove(child))
-            {
-                child.parent = null;
-            }
-        }
-
-        public void RemoveFromHierarchy()
-        {
-            parent?.Remove(this);
         }
 
         public void Clear()
@@ -108,7 +84,7 @@ namespace UnityEngine.UIElements
             }
         }
 
-        internal bool isShown => !(inlineStyle.display == DisplayStyle.None) && !(inlineStyle.visibility == Visibility.Hidden);
+        private bool isShown => !(inlineStyle.display == DisplayStyle.None) && !(inlineStyle.visibility == Visibility.Hidden);
 
         public string DumpText()
         {
@@ -135,6 +111,7 @@ namespace UnityEngine.UIElements
 
         private static readonly List<ScheduledItem> scheduled = new List<ScheduledItem>();
         private static float schedulerTime;
+        private static readonly Scheduler scheduler = new Scheduler();
 
         internal static void StandInAdvanceSchedulers(float time)
         {
@@ -148,13 +125,6 @@ namespace UnityEngine.UIElements
 
         private class Scheduler : IVisualElementScheduler
         {
-            private readonly VisualElement element;
-
-            public Scheduler(VisualElement element)
-            {
-                this.element = element;
-            }
-
             public IVisualElementScheduledItem Execute(Action timerUpdateEvent)
             {
                 var item = new ScheduledItem(timerUpdateEvent, schedulerTime);
@@ -167,9 +137,6 @@ namespace UnityEngine.UIElements
         {
             private readonly Action action;
             private float nextRun;
-            private float interval = -1f;
-            private Func<bool> stopCondition;
-            private bool paused;
             internal bool done;
 
             public ScheduledItem(Action action, float now)
@@ -184,48 +151,14 @@ namespace UnityEngine.UIElements
                 return this;
             }
 
-            public IVisualElementScheduledItem Every(long intervalMs)
-            {
-                interval = intervalMs / 1000f;
-                return this;
-            }
-
-            public IVisualElementScheduledItem Until(Func<bool> stopCondition)
-            {
-                this.stopCondition = stopCondition;
-                return this;
-            }
-
-            public void Pause()
-            {
-                paused = true;
-            }
-
-            public void Resume()
-            {
-                paused = false;
-            }
-
             internal void update(float time)
             {
-                if (done || paused || time < nextRun)
+                if (done || time < nextRun)
                 {
                     return;
                 }
-                if (stopCondition != null && stopCondition())
-                {
-                    done = true;
-                    return;
-                }
+                done = true;
                 action();
-                if (interval < 0f)
-                {
-                    done = true;
-                }
-                else
-                {
-                    nextRun = Math.Max(nextRun + interval, time);
-                }
             }
         }
     }
@@ -238,10 +171,6 @@ namespace UnityEngine.UIElements
     public interface IVisualElementScheduledItem
     {
         IVisualElementScheduledItem StartingIn(long delayMs);
-        IVisualElementScheduledItem Every(long intervalMs);
-        IVisualElementScheduledItem Until(Func<bool> stopCondition);
-        void Pause();
-        void Resume();
     }
 
     public class TextElement : VisualElement
