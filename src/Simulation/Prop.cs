@@ -203,6 +203,7 @@ public struct AccessServerPropData
     public ulong nextLevelUpTick;
     public int lastCycleLength;
     public int lastEffort;
+    public SectorId sector;
 
     public void setCollected(int index, bool value)
     {

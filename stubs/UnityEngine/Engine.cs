@@ -168,13 +168,13 @@ namespace UnityEngine
                 {
                     Type parameterType = parameters[0].ParameterType;
                     object value = parameters[0].HasDefaultValue ? parameters[0].DefaultValue : null;
-                    if (parameterType.IsEnum)
-                    {
-                        value = Enum.ToObject(parameterType, value);
-                    }
-                    else if (value == null && parameterType.IsValueType)
+                    if (value == null && parameterType.IsValueType)
                     {
                         value = Activator.CreateInstance(parameterType);
+                    }
+                    else if (parameterType.IsEnum)
+                    {
+                        value = Enum.ToObject(parameterType, value);
                     }
                     return (Component)constructor.Invoke(BindingFlags.DoNotWrapExceptions, null, new[] { value }, null);
                 }

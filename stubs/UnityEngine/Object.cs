@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object and EntityId (Unity engine): identity, Unity-style null checks, Instantiate, Destroy, Find.
+// Stand-in for UnityEngine.Object and EntityId (Unity engine): identity, Unity-style null checks, Instantiate, Destroy, Find and FindObjectsOfType.
 using System;
 using System.Collections.Generic;
 
@@ -68,6 +68,19 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Scene.objects)
+            {
+                if (go.activeInHierarchy)
+                {
+                    found.AddRange(go.GetComponents<T>());
+                }
+            }
+            return found.ToArray();
+        }
 
         public static T FindAnyObjectByType<T>() where T : Object
         {

@@ -225,6 +225,15 @@ namespace UnityEngine
                     }
                     return list;
                 }
+                if (json.ValueKind == JsonValueKind.Object && type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type))
+                {
+                    object value = Activator.CreateInstance(type, true);
+                    foreach (JsonProperty property in json.EnumerateObject())
+                    {
+                        SetMember(value, property.Name, property.Value);
+                    }
+                    return value;
+                }
                 if (IsSceneType(type) && json.ValueKind == JsonValueKind.String)
                 {
                     string path = json.GetString();

@@ -756,7 +756,7 @@ public static class PropLogic
         world.free(prop->getHandleToSelf());
     }
 
-    private static unsafe int calculateBoosterEffort(World world, Prop* platform)
+    public static unsafe int calculateBoosterEffort(World world, Prop* platform)
     {
         int effort = 0;
         float maxDistSq = 20f * 20f;
@@ -792,7 +792,7 @@ public static class PropLogic
         return effort;
     }
 
-    private static int calculateUnpackerCycleLength(int effort)
+    public static int calculateUnpackerCycleLength(int effort)
     {
         const int minCycleLength = 7200;
         const int maxCycleLength = 54000;
@@ -905,7 +905,7 @@ public static class PropLogic
         return recipes[recipeIndex];
     }
 
-    private static unsafe SlotCrafterRecipe getCurrentSlotCrafterRecipe(Prop* prop)
+    public static unsafe SlotCrafterRecipe getCurrentSlotCrafterRecipe(Prop* prop)
     {
         return getSlotCrafterRecipe(prop, prop->data.slotCrafter.recipe);
     }
@@ -931,7 +931,7 @@ public static class PropLogic
         return -1;
     }
 
-    private static unsafe Prop* findCrateInBounds(World world, Prop* platform)
+    public static unsafe Prop* findCrateInBounds(World world, Prop* platform)
     {
         Quaternion platformRotation = Quaternion.Inverse(Quaternion.Euler(platform->eulerRotation));
         for (int i = 0; i < world.props.slabs.size; i++)
@@ -954,7 +954,7 @@ public static class PropLogic
         return null;
     }
 
-    private static unsafe Prop* findAvailableOutlet(World world, Prop* platform)
+    public static unsafe Prop* findAvailableOutlet(World world, Prop* platform)
     {
         float maxDistSq = 20f * 20f;
         for (int i = 0; i < world.props.slabs.size; i++)

@@ -92,3 +92,17 @@ public struct BuyItemData
 {
     public InventoryItemPrototypeId itemToBuy;
 }
+
+// Removes a lamp (giving its item back) or disintegrates junk (IDisintegrate).
+public struct DisintegratePropData
+{
+    public PropNetworkIdentifier prop;
+}
+
+// Builds the Research Node for researchId (ResearchNodePlacementTrigger).
+public struct PlaceResearchNodeData
+{
+    public ResearchId researchId;
+    public Vector3 position;
+    public Vector3 eulerRotation;
+}

@@ -9,7 +9,7 @@ public class FirstPersonController : MonoBehaviour
         Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance));
 
     [NonSerialized] public int raycastHitsCount;
-    [NonSerialized] public RaycastHit[] raycastHits = new RaycastHit[16];
+    [NonSerialized] public RaycastHit[] raycastHits = new RaycastHit[64];
 
     private void Update()
     {

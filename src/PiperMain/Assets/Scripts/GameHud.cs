@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UIElements;
 
@@ -14,13 +16,15 @@ public class GameHud : MonoBehaviour
     private QuestLogElement questLog;
     private StatReadoutElement substrateReadout;
     private StatReadoutElement lifeSupportReadout;
+    private readonly List<SectorRowElement> sectorRows = new List<SectorRowElement>();
 
     public CrosshairStyle crosshairStyle { get; private set; } = CrosshairStyle.None;
 
-    // Read by the per-frame tooltip logic.
-    public bool tooltipFlag { get; private set; }
-    public float tooltipDistance { get; private set; }
-    public bool tooltipDirty { get; private set; }
+    private bool tooltipsHidden;
+    private float tooltipDistance = 5f;
+    private bool tooltipDirty;
+    private TooltipProvider tooltipTarget;
+    private TooltipRequestTags tooltipTags;
 
     void Awake()
     {
@@ -37,6 +41,17 @@ public class GameHud : MonoBehaviour
         lifeSupportReadout = new StatReadoutElement("LIFE SUPPORT");
         lifeSupportReadout.style.display = DisplayStyle.None;
         root.Add(lifeSupportReadout);
+
+        var sectors = new VisualElement { name = "sectors" };
+        root.Add(sectors);
+        foreach (SectorId sector in Enum.GetValues(typeof(SectorId)))
+        {
+            if (sector == SectorId.None)
+                continue;
+            var row = new SectorRowElement(sector);
+            sectorRows.Add(row);
+            sectors.Add(row);
+        }
 
         modeLabel = new Label { name = "mode-text" };
         modeLabel.AddToClassList("hudtext-large-bold");
@@ -79,6 +94,76 @@ public class GameHud : MonoBehaviour
         lifeSupportReadout.style.display = questLog.shouldShowLifeSupportProgress ? DisplayStyle.Flex : DisplayStyle.None;
         if (questLog.shouldShowLifeSupportProgress)
             lifeSupportReadout.Value = Utils.formatSecondsAsTime(PropLogic.calculateLifeSupportSecondsRemaining(world));
+
+        foreach (SectorRowElement row in sectorRows)
+        {
+            int level = world.getSectorAccessLevel(row.sector);
+            if (world.IsAccessServerCracked(row.sector) || level > 0)
+                UpdateSectorRow(world, row, level);
+        }
+
+        UpdateTooltips(world);
+    }
+
+    private void UpdateTooltips(World world)
+    {
+        InteractionModeSelector selector = FindObjectOfType<InteractionModeSelector>();
+        InteractionMode mode = selector != null ? selector.modes[selector.currentModeIndex] : null;
+        if (mode != null && mode.TryOverrideTooltips(out List<VisualElement> overrides))
+        {
+            tooltipTarget = null;
+            if (!tooltipContainer.Children().SequenceEqual(overrides))
+                ShowTooltips(overrides);
+            return;
+        }
+
+        TooltipRequestTags tags = mode != null ? mode.RequestedTooltipTags : TooltipRequestTags.Normal;
+        TooltipProvider target = tooltipsHidden ? null : FindTooltipTarget(world);
+        if (target == null)
+        {
+            if (tooltipTarget != null || tooltipContainer.Children().Any())
+                ClearTooltip();
+            return;
+        }
+
+        if (target != tooltipTarget || tags != tooltipTags || tooltipDirty)
+        {
+            tooltipTarget = target;
+            tooltipTags = tags;
+            tooltipDirty = false;
+            ShowTooltips(target.createTooltips(tags));
+        }
+        target.updateTooltips(tags);
+    }
+
+    // The provider on the nearest hit or its parents, a part before its prop, as long as its prop is in the world.
+    private unsafe TooltipProvider FindTooltipTarget(World world)
+    {
+        FirstPersonController player = PiperMain.p.game.playerObject;
+        if (player == null || player.raycastHitsCount == 0 || player.raycastHits[0].distance > tooltipDistance)
+            return null;
+
+        for (Transform t = player.raycastHits[0].transform; t != null; t = t.parent)
+        {
+            TooltipProvider provider = t.GetComponents<TooltipProvider>().OrderBy(c => c is PropBehaviour).FirstOrDefault();
+            if (provider == null)
+                continue;
+            PropBehaviour prop = t.GetComponentInParent<PropBehaviour>();
+            return prop != null && world.tryGet(prop.propHandle) != null ? provider : null;
+        }
+        return null;
+    }
+
+    private void ShowTooltips(List<VisualElement> tooltips)
+    {
+        tooltipContainer.Clear();
+        foreach (VisualElement tooltip in tooltips)
+            tooltipContainer.Add(tooltip);
+    }
+
+    private static unsafe void UpdateSectorRow(World world, SectorRowElement row, int level)
+    {
+        row.UpdateRow(level, ulong.MaxValue, 0, world.data.currentTick, false);
     }
 
     private static Label CreatePrompt(VisualElement root, string name)
@@ -119,9 +204,9 @@ public class GameHud : MonoBehaviour
         SetPrompt(scrollWheelLabel, "Scroll", text, enabled, "");
     }
 
-    public void SetTooltipValues(bool flag, float distance)
+    public void SetTooltipValues(bool hidden, float distance)
     {
-        tooltipFlag = flag;
+        tooltipsHidden = hidden;
         tooltipDistance = distance;
     }
 
@@ -133,6 +218,8 @@ public class GameHud : MonoBehaviour
     public void ClearTooltip()
     {
         tooltipContainer.Clear();
+        tooltipTarget = null;
+        tooltipDirty = false;
     }
 
     public void SetCrosshairStyle(CrosshairStyle style)
