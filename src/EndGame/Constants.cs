@@ -427,6 +427,32 @@ public static class Constants {
 
     public static Dictionary<PropPrototypeId, CollectablePartData[]> multiPartCollectableMap = new() {
         {
+            PropPrototypeId.HabPanel1, new CollectablePartData[] {
+                new() { name = "service hatch", requiredResearchId = ResearchId.Base },
+            }
+        },
+        {
+            PropPrototypeId.HabPanel2, new CollectablePartData[] {
+                new() { name = "service hatch", requiredResearchId = ResearchId.Base },
+            }
+        },
+        {
+            PropPrototypeId.HabPanel3, new CollectablePartData[] {
+                new() { name = "service hatch", requiredResearchId = ResearchId.Base },
+            }
+        },
+        {
+            PropPrototypeId.HabPanel8, new CollectablePartData[] {
+                new() { name = "service hatch", requiredResearchId = ResearchId.Base },
+            }
+        },
+        {
+            PropPrototypeId.HabPanel4, new CollectablePartData[] {
+                new() { name = "cover", requiredResearchId = ResearchId.Base },
+                new() { name = "service hatch", requiredResearchId = ResearchId.Base },
+            }
+        },
+        {
             PropPrototypeId.KeysmithWreck, new[] {
                 new CollectablePartData {
                     name = "top cover", obtainedItem = InventoryItemPrototypeId.Obtainium, obtainedAmount = 10,

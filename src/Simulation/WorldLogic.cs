@@ -9,7 +9,7 @@ public static class WorldLogic
     public static unsafe void tick(World world)
     {
         world.data.currentTick++;
-        bool dirty = world.data.dirty;
+        bool dirty = world.data.dirty || world.data.currentTick == 1;
         bool recheck = dirty || world.data.decrypterDirty || world.data.unpackerDirty;
         if (dirty)
         {
@@ -440,7 +440,7 @@ public static class WorldLogic
         foreach (UpgradeSlotPrototype slot in prototype.upgradeSlots)
         {
             if (prop->getUpgraded(slot.group))
-                ;
+                world.data.inventory.adjustCount(slot.itemType, slot.itemQuantity);
         }
         if (Constants.slotCrafterRecipes.ContainsKey(prop->prototypeId))
         {

@@ -13,7 +13,9 @@ public class ResearchNodePlacementTrigger : MonoBehaviour, IInteractable, Toolti
     {
         WorldData data = PiperMain.p.game.world.data;
         PropPrototype node = PropPrototypes.instance[PropPrototypeId.ResearchNode];
-        if (!data.researchData.getUnlocked(enablingResearch))
+        if (researchId == ResearchId.None)
+            return "No research";
+        if (enablingResearch != ResearchId.None && !data.researchData.getUnlocked(enablingResearch))
             return $"Requires research {enablingResearch}";
         if (data.researchNodesBuilt.getNodeBuilt(researchId))
             return "Already built";

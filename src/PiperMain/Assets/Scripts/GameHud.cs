@@ -96,11 +96,7 @@ public class GameHud : MonoBehaviour
             lifeSupportReadout.Value = Utils.formatSecondsAsTime(PropLogic.calculateLifeSupportSecondsRemaining(world));
 
         foreach (SectorRowElement row in sectorRows)
-        {
-            int level = world.getSectorAccessLevel(row.sector);
-            if (world.IsAccessServerCracked(row.sector) || level > 0)
-                UpdateSectorRow(world, row, level);
-        }
+            UpdateSectorRow(world, row);
 
         UpdateTooltips(world);
     }
@@ -161,9 +157,26 @@ public class GameHud : MonoBehaviour
             tooltipContainer.Add(tooltip);
     }
 
-    private static unsafe void UpdateSectorRow(World world, SectorRowElement row, int level)
+    // A sector is discovered once the world holds its access server (or it has a level); the row counts down to
+    // that server's next level while decrypting.
+    private static unsafe void UpdateSectorRow(World world, SectorRowElement row)
     {
-        row.UpdateRow(level, ulong.MaxValue, 0, world.data.currentTick, false);
+        int level = world.getSectorAccessLevel(row.sector);
+        bool discovered = level > 0;
+        ulong nextLevelUpTick = ulong.MaxValue;
+        int lastEffort = 0;
+        for (int i = 0; i < world.props.slabs.size; i++)
+        {
+            Prop* prop = world.props.slabs.get(i);
+            if (prop->slabHeader.allocated && prop->prototypeId == PropPrototypeId.AccessServer && prop->data.accessServer.sector == row.sector)
+            {
+                discovered = true;
+                nextLevelUpTick = prop->data.accessServer.nextLevelUpTick;
+                lastEffort = prop->data.accessServer.lastEffort;
+            }
+        }
+        if (discovered)
+            row.UpdateRow(level, nextLevelUpTick, lastEffort, world.data.currentTick, nextLevelUpTick != ulong.MaxValue && lastEffort > 0);
     }
 
     private static Label CreatePrompt(VisualElement root, string name)

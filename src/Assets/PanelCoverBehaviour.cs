@@ -1,0 +1,3 @@
+public class PanelCoverBehaviour : SectorPanel {
+    public PanelCoverBehaviour(PropPrototypeId propPrototypeId = PropPrototypeId.PanelCover2x1) : base(propPrototypeId) { }
+}
