@@ -70,7 +70,7 @@ public unsafe class HudTests
             for (int i = 0; i < doors.Length; i++)
                 doors[i] = Level.Place<PropBehaviour>(PropPrototypeId.DoorSingleItem, i * 4, 0);
         });
-        void open(PropBehaviour door) => door.propHandle.p->data.door.doorOpen = true;
+        void open(PropBehaviour door) => door.propHandle.p->setUpgraded(0, true);
 
         Assert.Contains("WAKING UP\n[ ] Leave the cryogenic storage room\n", Run("screen"));
         open(doors[0]);
@@ -86,6 +86,17 @@ public unsafe class HudTests
         Assert.DoesNotContain("cryogenic", screen);
         Assert.Equal(1, world.data.goalData.mainQuestStage);
         Assert.Equal(MusicState.Playing, PiperMain.p.game.musicManager.state);
+    }
+
+    [Fact]
+    public void SubstrateReadoutShowsOnceTheQuestLogAsks()
+    {
+        GameFixture.Boot(() => Level.Place<PropBehaviour>(PropPrototypeId.SubstrateMaker, 0, 0));
+        Assert.DoesNotContain("SUBSTRATE", Run("screen"));
+
+        world.data.goalData.mainQuestStage = 3;
+        GameFixture.Frames(1);
+        Assert.Matches("[0-9]+%\nSUBSTRATE\n", Run("screen"));
     }
 
     [Fact]

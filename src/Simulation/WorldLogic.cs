@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using UnityEngine;
 
@@ -59,6 +60,14 @@ public static class WorldLogic
                 case PropPrototypeId.AccessServer:
                     tickAccessServer(world, prop, recheck);
                     break;
+                case PropPrototypeId.DoorSingleItem:
+                case PropPrototypeId.DoorSingleGlass:
+                case PropPrototypeId.DoorGarageItem:
+                case PropPrototypeId.DoorMaint:
+                case PropPrototypeId.DoorTriplePanel:
+                case PropPrototypeId.DoorHatch:
+                    prop->data.door.doorOpen = prop->getUpgraded(0);
+                    break;
             }
         }
 
@@ -97,6 +106,9 @@ public static class WorldLogic
                 else
                 {
                     ConnectionPoint* from = world.tryGet(cp->connectedTo);
+                    Dictionary<FluidPrototypeId, int> omniValues = omniInputValues(world, cp);
+                    if (omniValues != null)
+                        cp->staticItemType = from != null && from->satisfied && omniValues.ContainsKey(from->currentItemType) ? from->currentItemType : FluidPrototypeId.None;
                     cp->satisfied = from != null && from->satisfied &&
                         (cp->staticItemType == FluidPrototypeId.None || from->currentItemType == cp->staticItemType);
                     cp->currentItemType = cp->satisfied ? from->currentItemType : FluidPrototypeId.None;
@@ -120,6 +132,18 @@ public static class WorldLogic
                     node->satisfied = false;
             }
         }
+    }
+
+    // A booster's or decrypter's input takes whichever of its boosting fluids arrives (their tooltips' omni input).
+    private static unsafe Dictionary<FluidPrototypeId, int> omniInputValues(World world, ConnectionPoint* cp)
+    {
+        Node* node = world.get(cp->owner);
+        Prop* prop = world.tryGet(node->owner);
+        if (prop == null || node->indexInOwner != 0)
+            return null;
+        if (prop->prototypeId == PropPrototypeId.UnpackerBooster)
+            return Constants.unpackerBoosterNodeValues;
+        return prop->prototypeId == PropPrototypeId.Decrypter ? Constants.decrypterNodeValues : null;
     }
 
     // One Obtainium per interval (the consolidator tooltip's formula) while a node is satisfied and it is not full.

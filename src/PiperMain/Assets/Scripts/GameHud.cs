@@ -132,22 +132,23 @@ public class GameHud : MonoBehaviour
         target.updateTooltips(tags);
     }
 
-    // The provider on the nearest hit or its parents, a part before its prop, as long as its prop is in the world.
+    // Among the hits in reach, the first part that gives tooltips, else the first prop; only props in the world.
     private unsafe TooltipProvider FindTooltipTarget(World world)
     {
         FirstPersonController player = PiperMain.p.game.playerObject;
-        if (player == null || player.raycastHitsCount == 0 || player.raycastHits[0].distance > tooltipDistance)
-            return null;
-
-        for (Transform t = player.raycastHits[0].transform; t != null; t = t.parent)
+        TooltipProvider propTarget = null;
+        for (int i = 0; player != null && i < player.raycastHitsCount && player.raycastHits[i].distance <= tooltipDistance; i++)
         {
-            TooltipProvider provider = t.GetComponents<TooltipProvider>().OrderBy(c => c is PropBehaviour).FirstOrDefault();
-            if (provider == null)
+            Transform hit = player.raycastHits[i].transform;
+            TooltipProvider provider = hit.GetComponentInParent<TooltipProvider>();
+            PropBehaviour prop = hit.GetComponentInParent<PropBehaviour>();
+            if (provider == null || prop == null || world.tryGet(prop.propHandle) == null)
                 continue;
-            PropBehaviour prop = t.GetComponentInParent<PropBehaviour>();
-            return prop != null && world.tryGet(prop.propHandle) != null ? provider : null;
+            if (provider is MachinePart)
+                return provider;
+            propTarget ??= provider;
         }
-        return null;
+        return propTarget;
     }
 
     private void ShowTooltips(List<VisualElement> tooltips)
@@ -191,6 +192,8 @@ public class GameHud : MonoBehaviour
 
     private static void SetPrompt(Label label, string key, string text, bool enabled, string hint)
     {
+        if (!enabled && string.IsNullOrEmpty(hint))
+            hint = "disabled";
         label.text = string.IsNullOrEmpty(hint) ? $"{key}: {text}" : $"{key}: {text} ({hint})";
         label.style.display = string.IsNullOrEmpty(text) ? DisplayStyle.None : DisplayStyle.Flex;
         label.EnableInClassList("disabled", !enabled);

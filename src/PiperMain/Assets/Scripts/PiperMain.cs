@@ -117,6 +117,7 @@ public class PiperMain : MonoBehaviour
     private unsafe void syncScene()
     {
         World world = game.world;
+        Vector3 player = game.playerObject.transform.position;
         foreach (var pair in behaviours.Where(pair => world.tryGet(pair.Key) == null).ToList())
         {
             behaviours.Remove(pair.Key);
@@ -140,6 +141,11 @@ public class PiperMain : MonoBehaviour
             }
             behaviour.transform.position = prop->position;
             behaviour.transform.rotation = Quaternion.Euler(prop->eulerRotation);
+            if (((Vector3)prop->position - player).sqrMagnitude < 25f)
+            {
+                world.data.goalData.hasBeenToSubstrateMaker |= prop->prototypeId == PropPrototypeId.SubstrateMaker;
+                world.data.goalData.hasBeenToLifeSupport |= prop->prototypeId == PropPrototypeId.LifeSupport;
+            }
         }
 
         foreach (PropBehaviour behaviour in behaviours.Values.ToList())
