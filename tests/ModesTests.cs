@@ -182,10 +182,10 @@ public unsafe class ModesTests
     }
 
     [Fact]
-    public void MoveModeMovesCancelsRemovesWithRefundAndRestacks()
+    public void MoveModeMovesCancelsAndRemovesWithRefund()
     {
-        PropBehaviour station = null, stack = null, other = null;
-        Boot(() => (station, stack, other) = (Place(PropPrototypeId.SocketStation, 0), Place(PropPrototypeId.StackableCrate, 4), Place(PropPrototypeId.StackableCrate, 8)));
+        PropBehaviour station = null;
+        Boot(() => station = Place(PropPrototypeId.SocketStation, 0));
         Assert.Contains("Move Machine mode", Do("press Alpha2"));
 
         Assert.Contains("LMB: Move (", Aim(station));
@@ -199,10 +199,17 @@ public unsafe class ModesTests
         Do("hold mouse1", "wait 1.6", "release mouse1", "wait 0.1");
         Assert.False(station);
         Assert.Equal(1, Count(InventoryItemPrototypeId.Kit));
+    }
 
+    [Fact]
+    public void MoveModeTakesCratesOffAStackOntoAnother()
+    {
+        PropBehaviour stack = null, other = null;
+        Boot(() => (stack, other) = (Place(PropPrototypeId.StackableCrate, 0), Place(PropPrototypeId.StackableCrate, 4)));
         stack.propHandle.p->data.stackable.stackSize = 3;
-        Assert.Contains("LMB: Take from stack", Aim(Part(stack, "Crate2")));
-        Assert.Contains("LMB: Stack\n", Do("press mouse0", "aim 8 0.5 0"));
+
+        Assert.Contains("LMB: Take from stack", Aim(Part(stack, "Crate2"), "press Alpha2"));
+        Assert.Contains("LMB: Stack\n", Do("press mouse0", "aim 4 0.5 0"));
         Do("press mouse0", "wait 0.1");
         Assert.Equal((2, 2), (stack.propHandle.p->data.stackable.stackSize, other.propHandle.p->data.stackable.stackSize));
     }

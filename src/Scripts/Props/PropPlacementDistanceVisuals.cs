@@ -35,14 +35,15 @@ public class PropPlacementDistanceVisuals
         for (int i = 0; i < world.props.slabs.size; i++)
         {
             Prop* prop = world.props.slabs.get(i);
-            if (!prop->slabHeader.allocated || prop == moving)
+            if (!prop->slabHeader.allocated)
                 continue;
 
+            // A prop anchored to its own kind may move within reach of where it stands.
             float distance = Vector3.Distance(position, prop->position);
             if (prop->prototypeId == settings.anchorId && distance <= settings.anchorMaxDistance)
                 anchorFound = true;
 
-            if (settings.avoidId != PropPrototypeId.None && prop->prototypeId == settings.avoidId && distance < settings.avoidMinDistance)
+            if (prop != moving && settings.avoidId != PropPrototypeId.None && prop->prototypeId == settings.avoidId && distance < settings.avoidMinDistance)
             {
                 errorText = $"Too close to {PropPrototypes.instance[settings.avoidId].name}";
                 return false;
