@@ -5,6 +5,7 @@ using UnityEngine.UIElements;
 public class ResearchNodeBehaviour : AnimatedMachineBehaviour
 {
     public BaseIndicator activeIndicator;
+    private ResearchTooltip _researchTooltip;
 
     public ResearchNodeBehaviour() : base(PropPrototypeId.ResearchNode) { }
 
@@ -95,6 +96,7 @@ public class ResearchNodeBehaviour : AnimatedMachineBehaviour
         var nodeDescription = new Label { text = description };
         nodeDescription.AddToClassList("hudtext");
         _propTooltip.extraContent.Add(nodeDescription);
+        elements.Add(_researchTooltip = ResearchTooltip.Create(propHandle.p->data.researchNode.researchId, propHandle));
         
         return elements;
     }
@@ -117,5 +119,6 @@ public class ResearchNodeBehaviour : AnimatedMachineBehaviour
         
         _propTooltip.Q<StatusElement>("satisfied").status = unlocked ? "Active" : "Inactive";
         _propTooltip.Q<StatusElement>("satisfied").SetCorrectness(unlocked);
+        _researchTooltip.Update(prop->data.researchNode.researchId, propHandle);
     }
 }

@@ -86,16 +86,51 @@ namespace UnityEngine.UIElements
 
         private bool isShown => !(inlineStyle.display == DisplayStyle.None) && !(inlineStyle.visibility == Visibility.Hidden);
 
+        // The document's style sheet: of its rules only `display: none` on class selectors is honoured.
+        internal StyleSheet styleSheet;
+
         public string DumpText()
         {
             var sb = new StringBuilder();
-            dumpInto(sb);
+            var hiddenRules = new List<string[]>();
+            for (VisualElement e = this; e != null; e = e.parent)
+            {
+                if (e.styleSheet != null)
+                {
+                    hiddenRules.AddRange(e.styleSheet.hiddenSelectors());
+                }
+            }
+            dumpInto(sb, hiddenRules);
             return sb.ToString();
         }
 
-        private void dumpInto(StringBuilder sb)
+        private bool hiddenBy(List<string[]> rules)
         {
-            if (!isShown)
+            foreach (string[] selector in rules)
+            {
+                int k = selector.Length - 1;
+                if (!ClassListContains(selector[k--]))
+                {
+                    continue;
+                }
+                for (VisualElement a = parent; a != null && k >= 0; a = a.parent)
+                {
+                    if (a.ClassListContains(selector[k]))
+                    {
+                        k--;
+                    }
+                }
+                if (k < 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private void dumpInto(StringBuilder sb, List<string[]> hiddenRules)
+        {
+            if (!isShown || hiddenBy(hiddenRules))
             {
                 return;
             }
@@ -105,7 +140,7 @@ namespace UnityEngine.UIElements
             }
             foreach (var child in children)
             {
-                child.dumpInto(sb);
+                child.dumpInto(sb, hiddenRules);
             }
         }
 
