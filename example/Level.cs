@@ -56,8 +56,16 @@ public static class Level
         Place<PropBehaviour>(PropPrototypeId.StackableCrate, 0, 30);
         Place<PropBehaviour>(PropPrototypeId.UnpackerBooster, 3, 28);
         Place<PropBehaviour>(PropPrototypeId.UnpackerOutlet, -3, 28);
-        Place<PropBehaviour>(PropPrototypeId.StackableCrate, 14, 24);
+        Place<StackableCrateBehaviour>(PropPrototypeId.StackableCrate, 14, 24, c => c._editorOnlyStartingStackSize = 3);
         Place<PropBehaviour>(PropPrototypeId.StackableCrate, 16, 24);
+
+        // Row 4: the first quest's doors with a hack spike each, and a sector panel.
+        for (int i = 0; i < 3; i++)
+        {
+            Place<PropBehaviour>(PropPrototypeId.DoorSingleItem, -12 + 4 * i, 18);
+            Place<PropBehaviour>(PropPrototypeId.CollectableHackSpike, -10 + 4 * i, 18);
+        }
+        Place<PanelCoverBehaviour>(PropPrototypeId.PanelCover2x1, 4, 18, c => c._editorOnly_sectorId = SectorId.Maintenance);
     }
 
     public static T Place<T>(PropPrototypeId id, float x, float z, Action<T> configure = null) where T : PropBehaviour

@@ -84,6 +84,9 @@ public class PiperMain : MonoBehaviour
             case TeleportPadBehavior telepad:
                 setStaticFluid(world, prop, ConnectionPointType.Input, telepad.editorOnly_fluidRequired);
                 break;
+            case StackableCrateBehaviour crate:
+                prop->data.stackable.stackSize = crate._editorOnlyStartingStackSize;
+                break;
         }
     }
 
