@@ -30,7 +30,7 @@ public static class Commands
         "look <yaw> <pitch>      turn the camera (degrees)\n" +
         "aim <x> <y> <z>         turn the camera toward a point\n" +
         "move <x> <y> <z>        place the player (feet)\n" +
-        "goto <prop id>          stand 2.5 m in front of the nearest such prop (on its -z side) and aim at it\n" +
+        "goto <prop id>          stand 2.5 m in front of the nearest such prop (its +z side) and aim at it\n" +
         "pipe <from id> <to id>  join the nearest such props with a pipe (a free output to a free input taking its fluid)\n" +
         "press <key>             press and release (KeyCode names, 1..9 for Alpha1..9, mouse0/mouse1/mouse2)\n" +
         "hold <key>, release <key>\n" +
@@ -78,7 +78,7 @@ public static class Commands
                     }
                     BoxCollider box = target.GetComponentInChildren<BoxCollider>();
                     Vector3 aimPoint = box != null ? box.transform.TransformPoint(box.center) : target.transform.position + Vector3.up * 0.5f;
-                    player.position = new Vector3(aimPoint.x, 0, aimPoint.z) - target.transform.forward * 2.5f;
+                    player.position = new Vector3(aimPoint.x, 0, aimPoint.z) + target.transform.forward * 2.5f;
                     eye.LookAt(aimPoint);
                     output.WriteLine($"at {player.position}, aiming at {target.PropPrototypeId} {aimPoint}");
                     break;
