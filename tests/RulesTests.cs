@@ -269,6 +269,26 @@ public unsafe class RulesTests
     }
 
     [Fact]
+    public void DecryptersAddTheEffortOfTheBoostingFluidTheyAreFed()
+    {
+        PropBehaviour server = null, sparkFed = null, stoneFed = null, spark = null, stone = null;
+        GameFixture.Boot(() =>
+        {
+            server = Place<PropBehaviour>(PropPrototypeId.AccessServer, 0, 0);
+            sparkFed = Place<PropBehaviour>(PropPrototypeId.Decrypter, 3, 0);
+            stoneFed = Place<PropBehaviour>(PropPrototypeId.Decrypter, -3, 0);
+            spark = Place<SourceSingleBehaviour>(PropPrototypeId.SourceSingle, 6, 0, c => c.editorOnly_fluidType = FluidPrototypeId.Spark);
+            stone = Place<SourceSingleBehaviour>(PropPrototypeId.SourceSingle, -6, 0, c => c.editorOnly_fluidType = FluidPrototypeId.Stone);
+        });
+        Level.Connect(spark, sparkFed);
+        Level.Connect(stone, stoneFed);
+        Act(Upgrade(server, 0));
+        GameFixture.Frames(1);
+
+        Assert.Equal(1 + Constants.decrypterNodeValues[FluidPrototypeId.Stone], PropLogic.calculateDecrypterEffort(world, server.propHandle.p));
+    }
+
+    [Fact]
     public void MachineIsPlacedMovedAndRemovedWithItsRefund()
     {
         PropBehaviour source = null;
