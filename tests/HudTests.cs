@@ -100,6 +100,22 @@ public unsafe class HudTests
     }
 
     [Fact]
+    public void LifeSupportReadoutShowsOnceThePlayerHasBeenToLifeSupportInItsQuest()
+    {
+        GameFixture.Boot(() => Level.Place<PropBehaviour>(PropPrototypeId.LifeSupport, 20, 0));
+        world.data.goalData.mainQuestStage = 7;
+        GameFixture.Seconds(3);
+        Assert.Contains("TACKLING SECURITY\n", Run("screen"));
+        Assert.DoesNotContain("\nLIFE SUPPORT\n", Run("screen"));
+
+        Run("goto LifeSupport");
+        GameFixture.Seconds(3);
+        string screen = Run("screen");
+        Assert.Contains("FIX LIFE SUPPORT\n[x] Go to the life support machine\n", screen);
+        Assert.Contains(Utils.formatSecondsAsTime(PropLogic.calculateLifeSupportSecondsRemaining(world)) + "\nLIFE SUPPORT\n", screen);
+    }
+
+    [Fact]
     public void SectorRowCountsDownOnceItsServerIsCracked()
     {
         PropBehaviour server = null;

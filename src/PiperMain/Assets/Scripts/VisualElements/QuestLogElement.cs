@@ -588,6 +588,10 @@ public class QuestLogElement : VisualElement
 
         if (researchPowerCells()) return;
 
+        if (questUpdateOpenDoor()) return;
+
+        if (questUpdateActivateLifeSupport()) return;
+
         if (igfVictory()) return;
 
         questUpdateFinal();
