@@ -17,13 +17,6 @@ namespace Unity.VisualScripting
 
     public static class ComponentHolderProtocol
     {
-        public static T AddComponent<T>(this UnityEngine.Object uo) where T : Component
-        {
-            if (uo is GameObject go)
-            {
-                return go.AddComponent<T>();
-            }
-            return ((Component)uo).gameObject.AddComponent<T>();
-        }
+        public static T AddComponent<T>(this UnityEngine.Object uo) where T : Component => ((Component)uo).gameObject.AddComponent<T>();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UIElements.VisualElement (Unity UI Toolkit): the element tree, class list, inline style, scheduler and a text dump of the visible tree.
+// Stand-in for UnityEngine.UIElements VisualElement and Label (Unity UI Toolkit): the element tree, class list, inline style, scheduler and a text dump of the visible tree.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -134,7 +134,7 @@ namespace UnityEngine.UIElements
             {
                 return;
             }
-            if (this is TextElement t && !string.IsNullOrEmpty(t.text))
+            if (this is Label t && !string.IsNullOrEmpty(t.text))
             {
                 sb.Append(t.text).Append('\n');
             }
@@ -208,13 +208,10 @@ namespace UnityEngine.UIElements
         IVisualElementScheduledItem StartingIn(long delayMs);
     }
 
-    public class TextElement : VisualElement
+    public class Label : VisualElement
     {
-        public virtual string text { get; set; } = "";
-    }
+        public string text { get; set; } = "";
 
-    public class Label : TextElement
-    {
         public Label()
         {
         }

@@ -31,13 +31,6 @@ namespace UnityEngine
                     Scene.Call(behaviour, "Update");
                 }
             }
-            foreach (MonoBehaviour behaviour in behaviours)
-            {
-                if (behaviour.live && behaviour.started)
-                {
-                    Scene.Call(behaviour, "LateUpdate");
-                }
-            }
             DG.Tweening.DOTween.StandInAdvance(deltaTime);
             UnityEngine.UIElements.VisualElement.StandInAdvanceSchedulers(Time.time);
             Input.EndFrame();
@@ -64,7 +57,7 @@ namespace UnityEngine
     internal static class Scene
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Object> pendingDestroy = new List<Object>();
+        internal static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, List<FieldInfo>> serializedFields = new Dictionary<Type, List<FieldInfo>>();
 
@@ -102,34 +95,15 @@ namespace UnityEngine
             method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
-        // Awake once the object is first active in the scene, OnEnable whenever it becomes active and enabled.
+        // Awake once the object is first active in the scene; live (started and updated) while active and enabled.
         internal static void Refresh(MonoBehaviour behaviour)
         {
-            if (!behaviour || behaviour.owner == null)
-            {
-                return;
-            }
-            bool active = behaviour.owner.activeInHierarchy;
-            if (active && !behaviour.awoken)
+            if (behaviour.owner.activeInHierarchy && !behaviour.awoken)
             {
                 behaviour.awoken = true;
                 Call(behaviour, "Awake");
-                if (!behaviour)
-                {
-                    return;
-                }
-                active = behaviour.owner.activeInHierarchy;
             }
-            bool live = active && behaviour.enabled;
-            if (live && !behaviour.live)
-            {
-                behaviour.live = true;
-                Call(behaviour, "OnEnable");
-            }
-            else if (!live)
-            {
-                behaviour.live = false;
-            }
+            behaviour.live = behaviour.owner.activeInHierarchy && behaviour.enabled;
         }
 
         internal static void RefreshTree(GameObject go)
@@ -151,10 +125,6 @@ namespace UnityEngine
         // the serialized fields copied afterwards carry the real values, as Unity's serialization would).
         internal static Component CreateComponent(Type type)
         {
-            if (!typeof(Component).IsAssignableFrom(type) || type == typeof(Transform) || type.IsAbstract)
-            {
-                throw new ArgumentException($"{type.Name} cannot be added as a component");
-            }
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             ConstructorInfo plain = type.GetConstructor(all, null, Type.EmptyTypes, null);
             if (plain != null)
@@ -204,11 +174,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Transform parent)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                throw new ArgumentException($"Instantiate of a {original.GetType().Name} is not supported");
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<Component> sources = new List<Component>();
             GameObject root = CloneTree(source, map, sources);
@@ -281,54 +247,34 @@ namespace UnityEngine
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(GameObject go)
         {
-            switch (obj)
+            foreach (Transform child in go.transform.children.ToArray())
             {
-                case GameObject go:
-                    foreach (Transform child in go.transform.children.ToArray())
-                    {
-                        DestroyNow(child.gameObject);
-                    }
-                    foreach (Component component in go.components)
-                    {
-                        MarkDestroyed(component);
-                    }
-                    go.transform.DetachFromParent();
-                    objects.Remove(go);
-                    go.destroyed = true;
-                    break;
-                case Transform _:
-                    Debug.LogError("Destroying the transform component is not allowed.");
-                    break;
-                case Component component:
-                    component.gameObject.components.Remove(component);
-                    MarkDestroyed(component);
-                    break;
-                default:
-                    obj.destroyed = true;
-                    break;
+                DestroyNow(child.gameObject);
             }
-        }
-
-        static void MarkDestroyed(Component component)
-        {
-            component.destroyed = true;
-            if (component is MonoBehaviour behaviour)
+            foreach (Component component in go.components)
             {
-                behaviour.live = false;
+                component.destroyed = true;
+                if (component is MonoBehaviour behaviour)
+                {
+                    behaviour.live = false;
+                }
             }
+            go.transform.DetachFromParent();
+            objects.Remove(go);
+            go.destroyed = true;
         }
 
         internal static void DestroyPending()
         {
-            Object[] marked = pendingDestroy.ToArray();
+            GameObject[] marked = pendingDestroy.ToArray();
             pendingDestroy.Clear();
-            foreach (Object obj in marked)
+            foreach (GameObject go in marked)
             {
-                if (obj)
+                if (go)
                 {
-                    DestroyNow(obj);
+                    DestroyNow(go);
                 }
             }
         }
@@ -338,28 +284,23 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             deltaTime = dt;
             time += dt;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             deltaTime = 0;
             time = 0;
-            frameCount = 0;
         }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 
     public static class Application

@@ -52,17 +52,15 @@ namespace UnityEngine
             components.Add(component);
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component AddComponent(Type componentType)
+        public T AddComponent<T>() where T : Component
         {
-            Component component = Scene.CreateComponent(componentType);
+            Component component = Scene.CreateComponent(typeof(T));
             Attach(component);
             if (component is MonoBehaviour behaviour)
             {
                 Scene.Refresh(behaviour);
             }
-            return component;
+            return (T)component;
         }
 
         public T GetComponent<T>()
@@ -175,8 +173,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
@@ -205,8 +201,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && owner != null && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

@@ -5,16 +5,9 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        LeftShift = 304,
+        LeftControl = 306,
         Mouse0 = 323, Mouse1, Mouse2,
     }
 
@@ -22,16 +15,13 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
 
         public static Vector2 mouseScrollDelta { get; private set; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         public static void StandInSetKey(KeyCode key, bool held)
         {
@@ -39,13 +29,11 @@ namespace UnityEngine
             {
                 pressed.Add(key);
             }
-            else if (!held && Input.held.Remove(key))
+            else if (!held)
             {
-                released.Add(key);
+                Input.held.Remove(key);
             }
         }
-
-        public static void StandInSetMouseButton(int button, bool held) => StandInSetKey(KeyCode.Mouse0 + button, held);
 
         public static void StandInSetScroll(Vector2 delta)
         {
@@ -55,7 +43,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             pressed.Clear();
-            released.Clear();
             mouseScrollDelta = Vector2.zero;
         }
 

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object and EntityId (Unity engine): identity, Unity-style null checks, Instantiate, Destroy, Find and FindObjectsOfType.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -42,20 +41,13 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            if (!original)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            return (T)Scene.Clone(original, parent);
-        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Scene.Clone(original, parent);
 
         public static void Destroy(Object obj)
         {
             if (obj)
             {
-                Scene.pendingDestroy.Add(obj);
+                Scene.pendingDestroy.Add((GameObject)obj);
             }
         }
 
@@ -63,7 +55,7 @@ namespace UnityEngine
         {
             if (obj)
             {
-                Scene.DestroyNow(obj);
+                Scene.DestroyNow((GameObject)obj);
             }
         }
 
@@ -89,10 +81,6 @@ namespace UnityEngine
                 if (!go.activeInHierarchy)
                 {
                     continue;
-                }
-                if (go is T found)
-                {
-                    return found;
                 }
                 T component = go.GetComponent<T>();
                 if (component != null)

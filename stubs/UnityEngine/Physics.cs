@@ -1,23 +1,9 @@
-// Stand-in for UnityEngine Physics, Ray, RaycastHit, Collider, BoxCollider and Camera (Unity engine): ray casts against enabled box colliders as world-space axis-aligned boxes.
+// Stand-in for UnityEngine Physics, RaycastHit, Collider, BoxCollider and Camera (Unity engine): ray casts against enabled box colliders as world-space axis-aligned boxes.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct Ray
-    {
-        public Vector3 origin;
-        public Vector3 direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
-    }
-
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
@@ -38,7 +24,7 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
 
         // The axis-aligned box around the collider's eight corners in world space.
-        internal bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        internal bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
             Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = -min;
             for (int i = 0; i < 8; i++)
@@ -50,7 +36,7 @@ namespace UnityEngine
             }
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             int nearAxis = 0;
-            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] o = { origin.x, origin.y, origin.z }, d = { direction.x, direction.y, direction.z };
             float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
             for (int axis = 0; axis < 3; axis++)
             {
@@ -88,8 +74,9 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
 
-        static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
+        static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
+            direction = direction.normalized;
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (GameObject go in Scene.objects)
             {
@@ -99,20 +86,20 @@ namespace UnityEngine
                 }
                 foreach (Component component in go.components)
                 {
-                    if (component is BoxCollider box && box.enabled && box.Intersect(ray, out float distance, out Vector3 normal) && distance <= maxDistance)
+                    if (component is BoxCollider box && box.enabled && box.Intersect(origin, direction, out float distance, out Vector3 normal) && distance <= maxDistance)
                     {
-                        hits.Add(new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = box });
+                        hits.Add(new RaycastHit { point = origin + direction * distance, normal = normal, distance = distance, collider = box });
                     }
                 }
             }
             return hits;
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default;
             bool found = false;
-            foreach (RaycastHit hit in Cast(ray, maxDistance, layerMask))
+            foreach (RaycastHit hit in Cast(origin, direction, maxDistance, layerMask))
             {
                 if (!found || hit.distance < hitInfo.distance)
                 {
@@ -123,23 +110,13 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
         // Like Unity, the results are in no particular order.
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            List<RaycastHit> hits = Cast(ray, maxDistance, layerMask);
+            List<RaycastHit> hits = Cast(origin, direction, maxDistance, layerMask);
             int count = Math.Min(hits.Count, results.Length);
             hits.CopyTo(0, results, 0, count);
             return count;
-        }
-
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastNonAlloc(new Ray(origin, direction), results, maxDistance, layerMask);
         }
     }
 

@@ -1,17 +1,13 @@
-// Stand-in for UnityEngine Animator, ParticleSystem, Renderer, MeshRenderer, MeshFilter, Mesh, Material, Sprite and TextAsset (Unity engine): they hold the state the game gives them; nothing is drawn.
+// Stand-in for UnityEngine Animator, ParticleSystem, MeshRenderer, MeshFilter, Mesh, Material, Sprite and TextAsset (Unity engine): they hold the state the game gives them; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object value) && (bool)value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object value) ? (float)value : 0f;
-        public void SetTrigger(string name) => parameters[name] = true;
     }
 
     public sealed class ParticleSystem : Component
@@ -20,8 +16,8 @@ namespace UnityEngine
         internal MinMaxCurve rateOverTime;
         internal MinMaxGradient startColor;
         internal readonly List<int> triggeredSubEmitters = new List<int>();
+        internal bool playing;
 
-        public bool isPlaying { get; private set; }
         public EmissionModule emission => new EmissionModule(this);
         public MainModule main => new MainModule(this);
 
@@ -34,7 +30,7 @@ namespace UnityEngine
         {
             foreach (ParticleSystem system in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
             {
-                system.isPlaying = playing;
+                system.playing = playing;
             }
         }
 
@@ -116,14 +112,10 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public class MeshRenderer : Component
     {
         public bool enabled = true;
         public Material material;
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public sealed class MeshFilter : Component

@@ -14,14 +14,13 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
         static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
 
-        public static T Load<T>(string path) where T : Object => (T)Load(typeof(T), path);
-
         internal static void ClearCache() => loaded.Clear();
 
-        static bool IsSceneType(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsInterface;
+        static bool IsSceneType(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 
-        static Object Load(Type type, string path)
+        public static T Load<T>(string path) where T : Object
         {
+            Type type = typeof(T);
             if (!loaded.TryGetValue(path, out Object asset))
             {
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
@@ -38,9 +37,9 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || !IsSceneType(type))
             {
-                return type.IsInstanceOfType(asset) ? asset : null;
+                return asset as T;
             }
-            return (asset as GameObject)?.GetComponent(type);
+            return (asset as GameObject)?.GetComponent(type) as T;
         }
 
         // Component classes live in the stand-ins or in an assembly that references them.
@@ -106,10 +105,6 @@ namespace UnityEngine
                 {
                     go.SetActive(active.GetBoolean());
                 }
-                if (json.TryGetProperty("layer", out JsonElement layer))
-                {
-                    go.layer = layer.GetInt32();
-                }
                 if (json.TryGetProperty("position", out JsonElement position))
                 {
                     go.transform.localPosition = (Vector3)Convert(position, typeof(Vector3));
@@ -117,10 +112,6 @@ namespace UnityEngine
                 if (json.TryGetProperty("rotation", out JsonElement rotation))
                 {
                     go.transform.localRotation = Quaternion.Euler((Vector3)Convert(rotation, typeof(Vector3)));
-                }
-                if (json.TryGetProperty("scale", out JsonElement scale))
-                {
-                    go.transform.localScale = (Vector3)Convert(scale, typeof(Vector3));
                 }
                 if (json.TryGetProperty("components", out JsonElement components))
                 {
@@ -174,10 +165,6 @@ namespace UnityEngine
 
             object Convert(JsonElement json, Type type)
             {
-                if (json.ValueKind == JsonValueKind.Null)
-                {
-                    return null;
-                }
                 if (type == typeof(string))
                 {
                     return json.GetString();
@@ -188,24 +175,15 @@ namespace UnityEngine
                 }
                 if (type.IsEnum)
                 {
-                    return json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString()) : Enum.ToObject(type, json.GetInt64());
+                    return Enum.Parse(type, json.GetString());
                 }
                 if (type.IsPrimitive)
                 {
                     return System.Convert.ChangeType(json.GetDouble(), type, CultureInfo.InvariantCulture);
                 }
-                if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
+                if (type == typeof(Vector3))
                 {
-                    float[] n = new float[json.GetArrayLength()];
-                    for (int i = 0; i < n.Length; i++)
-                    {
-                        n[i] = json[i].GetSingle();
-                    }
-                    if (type == typeof(Vector2))
-                    {
-                        return new Vector2(n[0], n[1]);
-                    }
-                    return type == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+                    return new Vector3(json[0].GetSingle(), json[1].GetSingle(), json[2].GetSingle());
                 }
                 if (type.IsArray)
                 {
@@ -237,7 +215,7 @@ namespace UnityEngine
                 if (IsSceneType(type) && json.ValueKind == JsonValueKind.String)
                 {
                     string path = json.GetString();
-                    Transform found = path == "" ? root.transform : root.transform.Find(path);
+                    Transform found = root.transform.Find(path);
                     object target = found == null ? null : type == typeof(GameObject) ? found.gameObject : found.gameObject.GetComponent(type);
                     if (target == null)
                     {
@@ -245,24 +223,15 @@ namespace UnityEngine
                     }
                     return target;
                 }
-                if (typeof(Object).IsAssignableFrom(type) || type.IsInterface)
+                if (typeof(Object).IsAssignableFrom(type) && !IsSceneType(type))
                 {
-                    if (json.ValueKind == JsonValueKind.Object && json.TryGetProperty("resource", out JsonElement resource))
-                    {
-                        Object asset = Load(type, resource.GetString());
-                        if (asset == null)
-                        {
-                            throw new InvalidDataException($"{file}: no {type.Name} resource '{resource.GetString()}'");
-                        }
-                        return asset;
-                    }
                     if (json.ValueKind == JsonValueKind.String)
                     {
                         Object blank = (Object)Activator.CreateInstance(type, true);
                         blank.name = json.GetString();
                         return blank;
                     }
-                    if (json.ValueKind == JsonValueKind.Object && !IsSceneType(type))
+                    if (json.ValueKind == JsonValueKind.Object)
                     {
                         return CreateAsset(type, json);
                     }
