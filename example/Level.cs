@@ -16,6 +16,11 @@ public static class Level
         box.center = new Vector3(0, -0.5f, 0);
         box.size = new Vector3(100, 1, 100);
 
+        // Row 0: a service panel whose four inputs take any fluid (the second quest's pipes) and Spark sources for them.
+        Place<PropBehaviour>(PropPrototypeId.HabPanel3, -12, -14);
+        for (int i = 0; i < 4; i++)
+            Place<SourceSingleBehaviour>(PropPrototypeId.SourceSingle, -8 + 3 * i, -14);
+
         // Row 1: things to take and to strip.
         Place<CollectableItemBehavior>(PropPrototypeId.CollectablePowerCell, -12, 0, c => c.editorOnly_givenItem = InventoryItemPrototypeId.PowerCell);
         Place<CollectableItemBehavior>(PropPrototypeId.CollectableStool, -9, 0, c => c.editorOnly_givenItem = InventoryItemPrototypeId.Obtainium);
@@ -41,6 +46,7 @@ public static class Level
             c._editorOnly_researchId2 = ResearchId.LightPlacement;
             c._editorOnly_researchId3 = ResearchId.CellPrinter;
         });
+        Place<SourceSingleBehaviour>(PropPrototypeId.SourceSingle, 12, 6);
 
         // Row 3: goals, access, teleport.
         Place<PropBehaviour>(PropPrototypeId.SubstrateMaker, -14, 12);
@@ -59,8 +65,8 @@ public static class Level
         Place<StackableCrateBehaviour>(PropPrototypeId.StackableCrate, 14, 24, c => c._editorOnlyStartingStackSize = 3);
         Place<PropBehaviour>(PropPrototypeId.StackableCrate, 16, 24);
 
-        // Row 4: the first quest's doors with a hack spike each, and a sector panel.
-        for (int i = 0; i < 3; i++)
+        // Row 4: doors with a hack spike each (three for the first quest, the fourth starts the music), and a sector panel.
+        for (int i = 0; i < 4; i++)
         {
             Place<PropBehaviour>(PropPrototypeId.DoorSingleItem, -12 + 4 * i, 18);
             Place<PropBehaviour>(PropPrototypeId.CollectableHackSpike, -10 + 4 * i, 18);

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UIElements;
 
-// A free place on the data panel's rack: builds the Research Node for researchId there.
-public class ResearchNodePlacementTrigger : MonoBehaviour, IInteractable, TooltipProvider
+// A place on the data panel's rack (a part, so its tooltip shows through the node built there): builds the Research Node for researchId.
+public class ResearchNodePlacementTrigger : MachinePart, IInteractable, TooltipProvider
 {
     public ResearchId researchId;
     public ResearchId enablingResearch;

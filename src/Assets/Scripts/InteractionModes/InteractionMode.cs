@@ -56,6 +56,7 @@ public abstract class InteractionMode : MonoBehaviour
         gameHud.ChangeModeText("");
         gameHud.ChangeLeftClickPrompt("", true);
         gameHud.ChangeRightClickPrompt("", true);
+        gameHud.ChangeScrollWheelPrompt("", true);
         gameHud.ClearCrosshairProgress();
         enabled = false;
         cameFromSuperTool = false;

@@ -23,6 +23,7 @@ public class GameHud : MonoBehaviour
     private bool tooltipsHidden;
     private float tooltipDistance = 5f;
     private bool tooltipDirty;
+    private ulong tooltipDirtyTick;
     private TooltipProvider tooltipTarget;
     private TooltipRequestTags tooltipTags;
 
@@ -126,7 +127,8 @@ public class GameHud : MonoBehaviour
         {
             tooltipTarget = target;
             tooltipTags = tags;
-            tooltipDirty = false;
+            // Marked on interaction: stays dirty until a tick has applied the queued action.
+            tooltipDirty &= world.data.currentTick == tooltipDirtyTick;
             ShowTooltips(target.createTooltips(tags));
         }
         target.updateTooltips(tags);
@@ -229,6 +231,7 @@ public class GameHud : MonoBehaviour
     public void MarkTooltipDirty()
     {
         tooltipDirty = true;
+        tooltipDirtyTick = PiperMain.p.game.world.data.currentTick;
     }
 
     public void ClearTooltip()
