@@ -29,6 +29,8 @@ public class StartTests
         SourceSmallBehaviour source = null;
         TeleportPadBehavior pad = null;
         DataPanelBehaviour panel = null;
+        DoorBehaviour door = null;
+        StackableCrateBehaviour crate = null;
         GameFixture.Boot(() =>
         {
             cell = Level.Place<CollectableItemBehavior>(PropPrototypeId.CollectablePowerCell, 1, 2, c =>
@@ -50,6 +52,8 @@ public class StartTests
                 c.editorOnly_fluidRequired = FluidPrototypeId.Spark;
             });
             panel = Level.Place<DataPanelBehaviour>(PropPrototypeId.DataPanel, 16, 0, c => c._editorOnly_researchId2 = ResearchId.LightPlacement);
+            door = Level.Place<DoorBehaviour>(PropPrototypeId.DoorMaint, 20, 0, c => c._editorOnly_sectorId = SectorId.Storage);
+            crate = Level.Place<StackableCrateBehaviour>(PropPrototypeId.StackableCrate, 24, 0, c => c._editorOnlyStartingStackSize = 3);
         });
 
         Prop* prop = cell.propHandle.p;
@@ -66,6 +70,8 @@ public class StartTests
         Assert.Equal(1, pad.propHandle.p->data.telepad.group);
         Assert.Equal(FluidPrototypeId.Spark, firstPoint(pad, ConnectionPointType.Input)->staticItemType);
         Assert.Equal(ResearchId.LightPlacement, panel.propHandle.p->data.dataPanel.researchId2);
+        Assert.Equal(SectorId.Storage, door.propHandle.p->data.door.sector);
+        Assert.Equal(3, crate.propHandle.p->data.stackable.stackSize);
     }
 
     [Fact]

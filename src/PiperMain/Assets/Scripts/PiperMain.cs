@@ -66,6 +66,9 @@ public class PiperMain : MonoBehaviour
             case TeleportPadBehavior telepad:
                 prop->data.telepad.group = telepad.editorOnly_group;
                 break;
+            case DoorBehaviour door:
+                prop->data.door.sector = door._editorOnly_sectorId;
+                break;
         }
 
         PropLogic.setupProp(world, prop, new AllocatorContext());
