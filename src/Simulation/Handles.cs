@@ -33,7 +33,7 @@ public unsafe struct PropHandle : IEquatable<PropHandle>
     public static bool operator !=(PropHandle a, PropHandle? b) => !a.Equals(b ?? default);
 }
 
-public unsafe struct NodeHandle : IEquatable<NodeHandle>
+public unsafe struct NodeHandle
 {
     public readonly int slot;
     public readonly int generation;
@@ -45,15 +45,6 @@ public unsafe struct NodeHandle : IEquatable<NodeHandle>
     }
 
     public Node* p => PiperMain.p.game.world.get(this);
-
-    public bool Equals(NodeHandle other) => slot == other.slot && generation == other.generation;
-    public override bool Equals(object obj) => obj is NodeHandle other && Equals(other);
-    public override int GetHashCode() => HashCode.Combine(slot, generation);
-
-    public static bool operator ==(NodeHandle a, NodeHandle b) => a.Equals(b);
-    public static bool operator !=(NodeHandle a, NodeHandle b) => !a.Equals(b);
-    public static bool operator ==(NodeHandle a, NodeHandle? b) => a.Equals(b ?? default);
-    public static bool operator !=(NodeHandle a, NodeHandle? b) => !a.Equals(b ?? default);
 }
 
 public unsafe struct ConnectionPointHandle : IEquatable<ConnectionPointHandle>

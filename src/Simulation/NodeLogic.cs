@@ -5,9 +5,6 @@ public static unsafe class NodeLogic
 {
     public static NodeHandle addNode(World world, List<ConnectionPointPrototype> connections, AllocatorContext allocator)
     {
-        if (connections.Count > 8)
-            throw new ArgumentException("a node has at most 8 connection points");
-
         int nodeIndex = world.nodes.allocate();
         Node* node = world.nodes.get(nodeIndex);
         NodeHandle nodeHandle = new NodeHandle(nodeIndex, node->slabHeader.generation);

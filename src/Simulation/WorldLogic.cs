@@ -41,16 +41,6 @@ public static class WorldLogic
                 case PropPrototypeId.OverheadLocker:
                     tickRefreshable(world, prop);
                     break;
-                case PropPrototypeId.Fabricator:
-                case PropPrototypeId.VoidKeyMaker:
-                case PropPrototypeId.Enumerator:
-                case PropPrototypeId.Keysmith:
-                case PropPrototypeId.SocketStation:
-                case PropPrototypeId.TankDrainer:
-                case PropPrototypeId.Recycler:
-                case PropPrototypeId.BioVat:
-                    tickSlotCrafter(world, prop);
-                    break;
                 case PropPrototypeId.ResearchNode:
                     tickResearchNode(world, prop);
                     break;
@@ -67,6 +57,10 @@ public static class WorldLogic
                 case PropPrototypeId.DoorTriplePanel:
                 case PropPrototypeId.DoorHatch:
                     prop->data.door.doorOpen = prop->getUpgraded(0);
+                    break;
+                default:
+                    if (Constants.slotCrafterRecipes.ContainsKey(prop->prototypeId))
+                        tickSlotCrafter(world, prop);
                     break;
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine.UIElements;
 
-// holds static item data, the counterpart of PropPrototypes
 public class InventoryItemPrototype
 {
     public InventoryItemPrototypeId id;

@@ -3,8 +3,6 @@ using UnityEngine;
 // One of several states: only child object number `step` is shown.
 public class BaseStep : MonoBehaviour
 {
-    public int step;
-
     public void Init()
     {
         SetState(0);
@@ -12,7 +10,6 @@ public class BaseStep : MonoBehaviour
 
     public void SetState(int step)
     {
-        this.step = step;
         for (int i = 0; i < transform.childCount; i++)
             transform.GetChild(i).gameObject.SetActive(i == step);
     }

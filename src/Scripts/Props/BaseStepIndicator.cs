@@ -3,11 +3,8 @@ using UnityEngine;
 // Counter: the first `step` child objects are shown.
 public class BaseStepIndicator : MonoBehaviour
 {
-    public int step;
-
     public void SetState(int step)
     {
-        this.step = step;
         for (int i = 0; i < transform.childCount; i++)
             transform.GetChild(i).gameObject.SetActive(i < step);
     }

@@ -5,12 +5,10 @@ using UnityEngine;
 [Serializable]
 public class PropPlacementDistanceVisuals
 {
-    [NonSerialized] private Transform parent;
     [NonSerialized] private PropBehaviour movingProp;
 
     public void Initialize(Transform parent)
     {
-        this.parent = parent;
     }
 
     public void Cleanup()

@@ -75,11 +75,8 @@ public class UpgradeAddPart : MachinePart, IInteractable, IGetHighlighted, Toolt
     public List<VisualElement> createTooltips(TooltipRequestTags requestedTags)
     {
         var elements = new List<VisualElement>();
-        if (!requestedTags.HasFlag(TooltipRequestTags.Normal))
-            return elements;
-
-        _tooltip = UpgradeTooltip.Create(handle, index);
-        elements.Add(_tooltip);
+        if (requestedTags.HasFlag(TooltipRequestTags.Normal))
+            elements.Add(_tooltip = UpgradeTooltip.Create(handle, index));
         return elements;
     }
 

@@ -11,7 +11,6 @@ public class InteractionModeSelector : MonoBehaviour
         VisualElement root = FindObjectOfType<GameHud>().GetComponent<UIDocument>().rootVisualElement;
         foreach (InteractionMode mode in modes)
             mode.SetupMode(root);
-        currentModeIndex = 0;
         modes[0].ActivateMode();
     }
 

@@ -99,7 +99,6 @@ public struct DisintegratePropData
     public PropNetworkIdentifier prop;
 }
 
-// Builds the Research Node for researchId (ResearchNodePlacementTrigger).
 public struct PlaceResearchNodeData
 {
     public ResearchId researchId;

@@ -18,8 +18,7 @@ public class GameHud : MonoBehaviour
     private StatReadoutElement lifeSupportReadout;
     private readonly List<SectorRowElement> sectorRows = new List<SectorRowElement>();
 
-    public CrosshairStyle crosshairStyle { get; private set; } = CrosshairStyle.None;
-
+    private CrosshairStyle crosshairStyle;
     private bool tooltipsHidden;
     private float tooltipDistance = 5f;
     private bool tooltipDirty;
@@ -78,9 +77,6 @@ public class GameHud : MonoBehaviour
 
     void Update()
     {
-        if (PiperMain.p == null || PiperMain.p.game == null)
-            return;
-
         questLog.update();
 
         World world = PiperMain.p.game.world;

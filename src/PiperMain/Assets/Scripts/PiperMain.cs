@@ -158,7 +158,7 @@ public class PiperMain : MonoBehaviour
             behaviour.updateVisualisation();
     }
 
-    public unsafe PropBehaviour spawnProp(PropHandle handle)
+    public unsafe void spawnProp(PropHandle handle)
     {
         Prop* prop = game.world.get(handle);
         PropBehaviour behaviour = Instantiate(PropPrototypes.instance[prop->prototypeId].prefab);
@@ -167,6 +167,5 @@ public class PiperMain : MonoBehaviour
         behaviour.propHandle = handle;
         behaviours[handle] = behaviour;
         behaviour.resetVisualisation(true);
-        return behaviour;
     }
 }

@@ -34,13 +34,7 @@ public static class Utils
 
     public static PropBehaviour getPropBehaviour(Transform t)
     {
-        for (; t != null; t = t.parent)
-        {
-            PropBehaviour behaviour = t.GetComponent<PropBehaviour>();
-            if (behaviour != null)
-                return behaviour;
-        }
-        return null;
+        return t.GetComponentInParent<PropBehaviour>();
     }
 
     public static T getPropBehaviour<T>(Transform t) where T : PropBehaviour

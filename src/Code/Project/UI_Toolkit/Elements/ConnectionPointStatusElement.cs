@@ -8,13 +8,11 @@ public class ConnectionPointStatusElement : VisualElement
 
 	public string direction
 	{
-		get { return _directionLabel.text; }
 		set { _directionLabel.text = value; }
 	}
 
 	public string fluid
 	{
-		get { return _fluidLabel.text; }
 		set
 		{
 			_fluidLabel.text = value;
@@ -25,7 +23,6 @@ public class ConnectionPointStatusElement : VisualElement
 
 	public string msg
 	{
-		get { return _msgLabel.text; }
 		set { _msgLabel.text = value; }
 	}
 

@@ -2,9 +2,6 @@ using UnityEngine.UIElements;
 
 public class IconElement : VisualElement
 {
-	public InventoryItemPrototypeId itemId { get; private set; }
-	public FluidPrototypeId fluidId { get; private set; }
-
 	private string _iconClass;
 
 	public IconElement()
@@ -14,15 +11,11 @@ public class IconElement : VisualElement
 
 	public void SetItem(InventoryItemPrototypeId id)
 	{
-		itemId = id;
-		fluidId = FluidPrototypeId.None;
 		SetIconClass("icon-" + id.ToString().ToLowerInvariant());
 	}
 
 	public void SetFluid(FluidPrototypeId id)
 	{
-		fluidId = id;
-		itemId = InventoryItemPrototypeId.None;
 		SetIconClass("icon-fluid-" + id.ToString().ToLowerInvariant());
 	}
 

@@ -10,8 +10,6 @@ public class IconStatusRowElement : VisualElement
 	protected readonly Label keyLabel;
 	protected readonly Label valueLabel;
 
-	public Color accentColor { get; private set; }
-
 	// The images are the icon's art, which this port does not draw.
 	public IconStatusRowElement(VectorImage icon, VectorImage outline, string iconClass)
 	{
@@ -37,7 +35,6 @@ public class IconStatusRowElement : VisualElement
 
 	protected void SetAccentColor(Color color)
 	{
-		accentColor = color;
 		keyLabel.style.color = color;
 	}
 

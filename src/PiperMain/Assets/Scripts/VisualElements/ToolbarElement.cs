@@ -4,8 +4,5 @@ namespace VisualElements
 {
     public class ToolbarElement : VisualElement
     {
-        public ToolbarElement()
-        {
-        }
     }
 }
