@@ -47,11 +47,16 @@ public static class Level
             c._editorOnly_researchId3 = ResearchId.CellPrinter;
         });
         Place<SourceSingleBehaviour>(PropPrototypeId.SourceSingle, 12, 6);
+        Place<PropBehaviour>(PropPrototypeId.SourceMatter, 15, 6);
+        Place<DataPanelBehaviour>(PropPrototypeId.DataPanel, 18, 6, c => c._editorOnly_researchId1 = ResearchId.VentDeconstruction);
+        Place<PropBehaviour>(PropPrototypeId.SourceFlux, 21, 6);
 
         // Row 3: goals, access, teleport.
         Place<PropBehaviour>(PropPrototypeId.SubstrateMaker, -14, 12);
         pipes.Add((matter, Place<PropBehaviour>(PropPrototypeId.EndGoalSink, -10, 12)));
         Place<PropBehaviour>(PropPrototypeId.LifeSupport, -6, 12);
+        Place<PropBehaviour>(PropPrototypeId.EndGoalSink, -3, 12);
+        Place<PropBehaviour>(PropPrototypeId.SourceMatter, 0, 12);
         Place<PropBehaviour>(PropPrototypeId.AccessServer, 2, 12);
         pipes.Add((stone, Place<PropBehaviour>(PropPrototypeId.Decrypter, 4.5f, 12)));
         pipes.Add((spark, Place<TeleportPadBehavior>(PropPrototypeId.TeleportPad, 9, 12, c => c.editorOnly_fluidRequired = FluidPrototypeId.Spark)));
@@ -65,10 +70,11 @@ public static class Level
         Place<StackableCrateBehaviour>(PropPrototypeId.StackableCrate, 14, 24, c => c._editorOnlyStartingStackSize = 3);
         Place<PropBehaviour>(PropPrototypeId.StackableCrate, 16, 24);
 
-        // Row 4: doors with a hack spike each (three for the first quest, the fourth starts the music), and a sector panel.
+        // Row 4: Storage doors with a hack spike each (three for the first quest and the Storage one, the fourth starts
+        // the music), and a sector panel.
         for (int i = 0; i < 4; i++)
         {
-            Place<PropBehaviour>(PropPrototypeId.DoorSingleItem, -12 + 4 * i, 18);
+            Place<DoorBehaviour>(PropPrototypeId.DoorSingleItem, -12 + 4 * i, 18, c => c._editorOnly_sectorId = SectorId.Storage);
             Place<PropBehaviour>(PropPrototypeId.CollectableHackSpike, -10 + 4 * i, 18);
         }
         Place<PanelCoverBehaviour>(PropPrototypeId.PanelCover2x1, 4, 18, c => c._editorOnly_sectorId = SectorId.Maintenance);
