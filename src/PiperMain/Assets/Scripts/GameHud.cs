@@ -17,6 +17,7 @@ public class GameHud : MonoBehaviour
     private StatReadoutElement substrateReadout;
     private StatReadoutElement lifeSupportReadout;
     private readonly List<SectorRowElement> sectorRows = new List<SectorRowElement>();
+    private InteractionModeSelector selector;
 
     private CrosshairStyle crosshairStyle;
     private bool tooltipsHidden;
@@ -92,15 +93,15 @@ public class GameHud : MonoBehaviour
         if (questLog.shouldShowLifeSupportProgress)
             lifeSupportReadout.Value = Utils.formatSecondsAsTime(PropLogic.calculateLifeSupportSecondsRemaining(world));
 
-        foreach (SectorRowElement row in sectorRows)
-            UpdateSectorRow(world, row);
+        UpdateSectorRows(world);
 
         UpdateTooltips(world);
     }
 
     private void UpdateTooltips(World world)
     {
-        InteractionModeSelector selector = FindObjectOfType<InteractionModeSelector>();
+        if (selector == null)
+            selector = FindObjectOfType<InteractionModeSelector>();
         InteractionMode mode = selector != null ? selector.modes[selector.currentModeIndex] : null;
         if (mode != null && mode.TryOverrideTooltips(out List<VisualElement> overrides))
         {
@@ -158,24 +159,26 @@ public class GameHud : MonoBehaviour
 
     // A sector is discovered once the world holds its access server (or it has a level); the row counts down to
     // that server's next level while decrypting.
-    private static unsafe void UpdateSectorRow(World world, SectorRowElement row)
+    private unsafe void UpdateSectorRows(World world)
     {
-        int level = world.getSectorAccessLevel(row.sector);
-        bool discovered = level > 0;
-        ulong nextLevelUpTick = ulong.MaxValue;
-        int lastEffort = 0;
+        var servers = new AccessServerPropData?[sectorRows.Count];
         for (int i = 0; i < world.props.slabs.size; i++)
         {
             Prop* prop = world.props.slabs.get(i);
-            if (prop->slabHeader.allocated && prop->prototypeId == PropPrototypeId.AccessServer && prop->data.accessServer.sector == row.sector)
-            {
-                discovered = true;
-                nextLevelUpTick = prop->data.accessServer.nextLevelUpTick;
-                lastEffort = prop->data.accessServer.lastEffort;
-            }
+            if (prop->slabHeader.allocated && prop->prototypeId == PropPrototypeId.AccessServer && prop->data.accessServer.sector != SectorId.None)
+                servers[(int)prop->data.accessServer.sector] = prop->data.accessServer;
         }
-        if (discovered)
+
+        foreach (SectorRowElement row in sectorRows)
+        {
+            int level = world.getSectorAccessLevel(row.sector);
+            AccessServerPropData? server = servers[(int)row.sector];
+            if (server == null && level == 0)
+                continue;
+            ulong nextLevelUpTick = server?.nextLevelUpTick ?? ulong.MaxValue;
+            int lastEffort = server?.lastEffort ?? 0;
             row.UpdateRow(level, nextLevelUpTick, lastEffort, world.data.currentTick, nextLevelUpTick != ulong.MaxValue && lastEffort > 0);
+        }
     }
 
     private static Label CreatePrompt(VisualElement root, string name)
