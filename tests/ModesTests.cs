@@ -194,6 +194,10 @@ public unsafe class ModesTests
         Assert.True(Vector3.Distance(new Vector3(0, 0, -5), station.transform.position) < 0.01f);
         Aim(station, "press mouse0", "aim 0 0 5", "press mouse1", "press mouse0", "wait 0.1");
         Assert.True(Vector3.Distance(new Vector3(0, 0, -5), station.transform.position) < 0.01f);
+        Assert.Contains("Move Machine mode", Aim(station, "press mouse0", "press Alpha1", "press Alpha2", "aim 0 0 5", "press mouse0", "wait 0.1"));
+        Assert.True(Vector3.Distance(new Vector3(0, 0, -5), station.transform.position) < 0.01f);
+        Aim(station, "press mouse0", "aim 0 0 -7", "press mouse0", "wait 0.1");
+        Assert.True(Vector3.Distance(new Vector3(0, 0, -7), station.transform.position) < 0.01f);
 
         Assert.Contains("RMB (hold): Remove", Aim(station));
         Do("hold mouse1", "wait 1.6", "release mouse1", "wait 0.1");

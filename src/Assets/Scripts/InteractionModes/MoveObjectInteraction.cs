@@ -89,6 +89,7 @@ public class MoveObjectInteraction : InteractionMode
     public override void DeactivateMode()
     {
         base.DeactivateMode();
+        selectedSomething = false;
         DestroyActiveHologram();
         distanceVisuals.Cleanup();
 
