@@ -32,7 +32,7 @@ public static class Commands
         "move <x> <y> <z>        place the player (feet)\n" +
         "goto <prop id>          stand 2.5 m in front of the nearest such prop (its +z side) and aim at it\n" +
         "pipe <from id> <to id>  join the nearest such props with a pipe (a free output to a free input taking its fluid)\n" +
-        "press <key>             press and release (1..9, LeftShift, LeftControl, mouse0/mouse1/mouse2)\n" +
+        "press <key>             press and release (1..9, LeftShift, mouse0/mouse1/mouse2)\n" +
         "hold <key>, release <key>\n" +
         "scroll <dy>             turn the mouse wheel\n" +
         "wait <seconds>          let time pass\n" +

@@ -128,7 +128,8 @@ public unsafe class ModesTests
         Assert.Equal(1, station.propHandle.p->data.slotCrafter.recipe);
         Do("press mouse0", "wait 0.1");
         Assert.Contains("LMB: Put 60x Obtainium", Aim(Part(station, "Recipes/Socket/Slot0")));
-        Do("hold LeftShift", "press mouse0", "release LeftShift", "wait 0.1");
+        Assert.Contains("LMB: Superfill", Do("hold LeftShift"));
+        Do("press mouse0", "release LeftShift", "wait 0.1");
         Assert.True(station.propHandle.p->data.slotCrafter.getInput(0) && station.propHandle.p->data.slotCrafter.getInput(1));
         Assert.Equal(0, Count(InventoryItemPrototypeId.Obtainium));
     }

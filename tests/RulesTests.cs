@@ -286,6 +286,7 @@ public unsafe class RulesTests
         GameFixture.Frames(1);
 
         Assert.Equal(1 + Constants.decrypterNodeValues[FluidPrototypeId.Stone], PropLogic.calculateDecrypterEffort(world, server.propHandle.p));
+        Assert.False(world.get(sparkFed.propHandle.p->getNode(0))->satisfied);
     }
 
     [Fact]

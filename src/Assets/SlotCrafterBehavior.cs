@@ -189,9 +189,9 @@ public class SlotCrafterBehavior : AnimatedMachineBehaviour {
 		}
 
 		var craftingItemLabel = _propTooltip?.extraContent.Q<Label>("crafting-item");
-		if (craftingItemLabel != null)
+		var recipe = GetCurrentRecipe(propHandle);
+		if (craftingItemLabel != null && recipe != null)
 		{
-			var recipe = GetCurrentRecipe(propHandle);
 			var itemProto = InventoryItemPrototypes.instance[recipe.outputId];
 			craftingItemLabel.text = $"{itemProto.name} x{recipe.outputAmount}";
 		}

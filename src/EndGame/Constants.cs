@@ -238,7 +238,7 @@ public static class Constants {
                 name = "Aether Extraction",
                 description = "Allows adding more outputs to Aether sources.",
                 requiredResearch = ResearchId.MachineModification,
-                inputFluids = SludgeFluid,
+                inputFluids = AetherNodeFluids,
             }
         },
         {

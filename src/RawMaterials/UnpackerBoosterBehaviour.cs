@@ -185,7 +185,7 @@ public class UnpackerBoosterBehaviour : PropBehaviour, IAmMovable
                 omniInput.SetCorrectness(true);
             }
 
-            Constants.unpackerBoosterNodeValues.TryGetValue(inputPoint->staticItemType, out effort);
+            Constants.unpackerBoosterNodeValues.TryGetValue(fluidName, out effort);
             if (prop->getUpgraded(0) && prop->getUpgradeSatisfied(world, 0))
             {
                 effort *= 2;

@@ -104,7 +104,7 @@ public static class WorldLogic
                     if (omniValues != null)
                         cp->staticItemType = from != null && from->satisfied && omniValues.ContainsKey(from->currentItemType) ? from->currentItemType : FluidPrototypeId.None;
                     cp->satisfied = from != null && from->satisfied &&
-                        (cp->staticItemType == FluidPrototypeId.None || from->currentItemType == cp->staticItemType);
+                        (cp->staticItemType == FluidPrototypeId.None ? omniValues == null : from->currentItemType == cp->staticItemType);
                     cp->currentItemType = cp->satisfied ? from->currentItemType : FluidPrototypeId.None;
                     cp->consuming = cp->satisfied && from->consuming;
                 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         LeftShift = 304,
-        LeftControl = 306,
         Mouse0 = 323, Mouse1, Mouse2,
     }
 

@@ -130,7 +130,7 @@ public class PropPrototypes
                 InventoryItemPrototypes.instance[prototype.itemId].placedBuildingId = prototype.id;
 
             if (prototype.name == null)
-                prototype.name = prototype.itemId.ToString();
+                prototype.name = prototype.id.ToString();
 
             var go = Resources.Load<GameObject>("PropPrefabs/" + prototype.id.ToString());
             SUtil.ReleaseAssert(go != null, $"couldn't find PropPrefabs/{prototype.id}");

@@ -36,7 +36,7 @@ public class SlotCrafterSlot : MachinePart, IInteractable, IGetHighlighted
             actionEnabled = true;
         }
 
-        if (Input.GetKey(KeyCode.LeftControl))
+        if (Input.GetKey(KeyCode.LeftShift))
         {
             text = $"Superfill";
             actionEnabled = true;

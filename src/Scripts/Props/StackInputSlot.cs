@@ -86,7 +86,7 @@ public class StackInputSlot : MachinePart, IInteractable
         BaseStepIndicator sizeToShow = null;
         for (int i = newMax; i > 0; i--)
         {
-            if (stackIndicators.ContainsKey(i) && i >= newMax)
+            if (stackIndicators.ContainsKey(i) && sizeToShow == null)
             {
                 sizeToShow = stackIndicators[i];
             }

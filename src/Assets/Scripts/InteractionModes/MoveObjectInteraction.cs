@@ -145,9 +145,11 @@ public class MoveObjectInteraction : InteractionMode
         gameHud.ChangeRightClickPrompt("", true);
 
         // Check if item still exists 
-        if (selectedSomething && !_isStackGrab && currentlyMoving.tryGet(PiperMain.p.game.world) == null)
+        if (selectedSomething && (_isStackGrab ? _sourceStackIdentifier : currentlyMoving).tryGet(PiperMain.p.game.world) == null)
         {
             selectedSomething = false;
+            _isStackGrab = false;
+            DestroyActiveHologram();
             distanceVisuals.Cleanup();
             return false;
         }

@@ -123,7 +123,7 @@ public abstract class ObjectPlacerBase : InteractionMode
         hologramInstance.transform.Rotate(new Vector3(0, rotationAmount, 0));
         hologramInstance.transform.localScale = Vector3.one; //reset scale incase of visual bugs
 
-        if (!customPlacementAllowed)
+        if (!placementAllowed)
         {
             return false;
         }

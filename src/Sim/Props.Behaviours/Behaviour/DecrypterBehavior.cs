@@ -142,7 +142,7 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 				connectionPointStatusElement.msg = "Connected";
 				connectionPointStatusElement.SetCorrectness(correct: true);
 			}
-			Constants.decrypterNodeValues.TryGetValue(ptr3->staticItemType, out num);
+			Constants.decrypterNodeValues.TryGetValue(fluidPrototypeId, out num);
 			if (ptr->getUpgraded(0) && ptr->getUpgradeSatisfied(world, 0))
 			{
 				num *= 2;

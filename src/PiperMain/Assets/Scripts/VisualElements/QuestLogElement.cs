@@ -7,7 +7,7 @@ using UnityEngine.UIElements;
 
 public class QuestLogElement : VisualElement
 {
-    public new class UxmlFactory : UxmlFactory<VisualElements.ToolbarElement> { }
+    public new class UxmlFactory : UxmlFactory<QuestLogElement> { }
     
     private Sequence _tween;
     private bool visable;
