@@ -907,34 +907,34 @@ public static class Constants {
 
     private static AccessServerLevelConfig[][] makeDefaultAccessServerLevelConfigs() {
         var grid = new AccessServerLevelConfig[8][];
-        for (int flux = 0; flux < 8; flux++) {
-            grid[flux] = new AccessServerLevelConfig[8];
-            for (int xuf = 0; xuf < 8; xuf++) {
-                grid[flux][xuf] = new AccessServerLevelConfig(
-                    potentialClaimTicks: 864000,
-                    cycleLengthMax: UNPACKER_CYCLE_LENGTH_MAX,
-                    cycleLengthHalfEffortTicks: UNPACKER_EFFORT_TO_REACH_50_PERCENT
+        for (int sector = 0; sector < 8; sector++) {
+            grid[sector] = new AccessServerLevelConfig[8];
+            for (int level = 0; level < 8; level++) {
+                grid[sector][level] = new AccessServerLevelConfig(
+                    maxCycleLength: 864000,
+                    minCycleLength: UNPACKER_CYCLE_LENGTH_MAX,
+                    effortToReach50Percent: UNPACKER_EFFORT_TO_REACH_50_PERCENT
                 );
             }
         }
 
         grid[0][0] = new AccessServerLevelConfig(
-            potentialClaimTicks: UNPACKER_CYCLE_LENGTH_MAX,
-            cycleLengthMax: UNPACKER_CYCLE_LENGTH_MIN,
-            cycleLengthHalfEffortTicks: 50);
+            maxCycleLength: UNPACKER_CYCLE_LENGTH_MAX,
+            minCycleLength: UNPACKER_CYCLE_LENGTH_MIN,
+            effortToReach50Percent: 50);
         grid[0][1] = new AccessServerLevelConfig(
-            potentialClaimTicks: 432000,
-            cycleLengthMax: UNPACKER_CYCLE_LENGTH_MAX,
-            cycleLengthHalfEffortTicks: 400);
+            maxCycleLength: 432000,
+            minCycleLength: UNPACKER_CYCLE_LENGTH_MAX,
+            effortToReach50Percent: 400);
 
         grid[4][0] = new AccessServerLevelConfig(
-            potentialClaimTicks: 216000,
-            cycleLengthMax: UNPACKER_CYCLE_LENGTH_MIN,
-            cycleLengthHalfEffortTicks: 50);
+            maxCycleLength: 216000,
+            minCycleLength: UNPACKER_CYCLE_LENGTH_MIN,
+            effortToReach50Percent: 50);
         grid[4][1] = new AccessServerLevelConfig(
-            potentialClaimTicks: 432000,
-            cycleLengthMax: UNPACKER_CYCLE_LENGTH_MAX,
-            cycleLengthHalfEffortTicks: 400);
+            maxCycleLength: 432000,
+            minCycleLength: UNPACKER_CYCLE_LENGTH_MAX,
+            effortToReach50Percent: 400);
 
         return grid;
     }

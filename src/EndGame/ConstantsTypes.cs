@@ -46,10 +46,10 @@ public struct AccessServerLevelConfig
     public int minCycleLength;
     public int effortToReach50Percent;
 
-    public AccessServerLevelConfig(int potentialClaimTicks, int cycleLengthMax, int cycleLengthHalfEffortTicks)
+    public AccessServerLevelConfig(int maxCycleLength, int minCycleLength, int effortToReach50Percent)
     {
-        maxCycleLength = potentialClaimTicks;
-        minCycleLength = cycleLengthMax;
-        effortToReach50Percent = cycleLengthHalfEffortTicks;
+        this.maxCycleLength = maxCycleLength;
+        this.minCycleLength = minCycleLength;
+        this.effortToReach50Percent = effortToReach50Percent;
     }
 }
