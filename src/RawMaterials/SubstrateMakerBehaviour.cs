@@ -56,8 +56,7 @@ public class SubstrateMakerBehaviour : PropBehaviour, IInteractable
 
     public void Interact(InteractionMode interactionMode)
     {
-        CollectSubstrateData a = default(CollectSubstrateData);
-        PiperMain.p.game.inputActionManager.add(a);
+        PiperMain.p.game.inputActionManager.add(new CollectSubstrateData());
         collectSystem.Play();
         UnityEngine.Object.FindAnyObjectByType<GameHud>().MarkTooltipDirty();
     }

@@ -24,27 +24,24 @@ public class CollectableItemBehavior : PropBehaviour, IInteractable
 
 	public unsafe virtual void GetPrimaryVerb(out string text, out bool actionEnabled, out string errorMessage)
 	{
-		Prop* ptr = propHandle.p;
-		text = "Take " + InventoryItemPrototypes.instance[ptr->data.collectable.givenItem].name;
-		string text2 = ErrorMessage();
-		actionEnabled = text2 == "";
-		errorMessage = text2;
+		text = "Take " + InventoryItemPrototypes.instance[propHandle.p->data.collectable.givenItem].name;
+		errorMessage = ErrorMessage();
+		actionEnabled = errorMessage == "";
 	}
 
 	public unsafe string ErrorMessage()
 	{
-		Prop* ptr = propHandle.p;
-		if (!PiperMain.p.game.world.data.researchData.getUnlocked(ptr->data.collectable.requiredId))
+		Prop* prop = propHandle.p;
+		if (!PiperMain.p.game.world.data.researchData.getUnlocked(prop->data.collectable.requiredId))
 		{
-			return $"Requires research {ptr->data.collectable.requiredId}";
+			return $"Requires research {prop->data.collectable.requiredId}";
 		}
 		return "";
 	}
 
 	public unsafe void Interact(InteractionMode interactionMode)
 	{
-		Prop* ptr = propHandle.p;
-		if (PiperMain.p.game.world.data.researchData.getUnlocked(ptr->data.collectable.requiredId))
+		if (PiperMain.p.game.world.data.researchData.getUnlocked(propHandle.p->data.collectable.requiredId))
 		{
 			PiperMain.p.game.inputActionManager.add(new CollectCollectableData
 			{
@@ -71,17 +68,13 @@ public class CollectableItemBehavior : PropBehaviour, IInteractable
 			{
 				return new System.Collections.Generic.List<VisualElement>();
 			}
-			System.Collections.Generic.List<VisualElement> list = new System.Collections.Generic.List<VisualElement>();
-			list.Add(PropRefundInfoTooltip.Create(propHandle));
-			return list;
+			return new System.Collections.Generic.List<VisualElement> { PropRefundInfoTooltip.Create(propHandle) };
 		}
 		if (!requestedTags.HasFlag(TooltipRequestTags.Normal))
 		{
 			return new System.Collections.Generic.List<VisualElement>();
 		}
-		System.Collections.Generic.List<VisualElement> list2 = new System.Collections.Generic.List<VisualElement>();
-		list2.Add(PropRefundInfoTooltip.CreateForCollectable(propHandle));
-		return list2;
+		return new System.Collections.Generic.List<VisualElement> { PropRefundInfoTooltip.CreateForCollectable(propHandle) };
 	}
 
 	public override void updateTooltips(TooltipRequestTags requestedTags)

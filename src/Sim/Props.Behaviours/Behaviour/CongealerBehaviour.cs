@@ -21,16 +21,15 @@ public class CongealerBehaviour : AnimatedMachineBehaviour, IAmMovable
 
 	protected unsafe override bool IsConnected()
 	{
-		Node* ptr = propHandle.p->getNode(0).p;
-		return ptr->satisfied;
+		return propHandle.p->getNode(0).p->satisfied;
 	}
 
 	protected unsafe override bool IsSatisfied()
 	{
-		Node* ptr = propHandle.p->getNode(0).p;
-		for (int i = 0; i < ptr->connectionPointCount; i++)
+		Node* node = propHandle.p->getNode(0).p;
+		for (int i = 0; i < node->connectionPointCount; i++)
 		{
-			ConnectionPoint* cp = PiperMain.p.game.world.get(ptr->getConnectionPoint(i));
+			ConnectionPoint* cp = PiperMain.p.game.world.get(node->getConnectionPoint(i));
 			if (cp->consuming)
 			{
 				return true;
@@ -57,9 +56,9 @@ public class CongealerBehaviour : AnimatedMachineBehaviour, IAmMovable
 		if (requestedTags.HasFlag(TooltipRequestTags.Normal))
 		{
 			PropBehaviour.updateFluidOnlyNeedTooltip(propHandle, _propTooltip);
-			Node* ptr = propHandle.p->getNode(0).p;
-			_propTooltip.Q<StatusElement>("satisfied").status = (ptr->satisfied ? "Active" : "Inactive");
-			_propTooltip.Q<StatusElement>("satisfied").SetCorrectness(ptr->satisfied);
+			Node* node = propHandle.p->getNode(0).p;
+			_propTooltip.Q<StatusElement>("satisfied").status = (node->satisfied ? "Active" : "Inactive");
+			_propTooltip.Q<StatusElement>("satisfied").SetCorrectness(node->satisfied);
 		}
 	}
 }

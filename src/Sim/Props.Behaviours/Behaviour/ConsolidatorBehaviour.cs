@@ -21,30 +21,29 @@ public class ConsolidatorBehaviour : AnimatedMachineBehaviour, IAmMovable
 	public unsafe override void Update()
 	{
 		base.Update();
-		ulong num = 12uL;
-		if (EntityId.ToULong(base.gameObject.GetEntityId()) % num != PiperMain.p.game.world.data.currentTick % num)
+		const ulong spreadTicks = 12;
+		if (EntityId.ToULong(base.gameObject.GetEntityId()) % spreadTicks != PiperMain.p.game.world.data.currentTick % spreadTicks)
 		{
 			return;
 		}
-		Prop* ptr = PiperMain.p.game.world.tryGet(propHandle, PropPrototypeId.Consolidator);
-		if (ptr == null)
+		Prop* prop = PiperMain.p.game.world.tryGet(propHandle, PropPrototypeId.Consolidator);
+		if (prop == null)
 		{
 			return;
 		}
-		int num2 = 0;
-		for (int i = 0; i < ptr->nodeCount; i++)
+		int satisfiedNodes = 0;
+		for (int i = 0; i < prop->nodeCount; i++)
 		{
-			if (PiperMain.p.game.world.get(ptr->getNode(i))->satisfied)
+			if (PiperMain.p.game.world.get(prop->getNode(i))->satisfied)
 			{
-				num2++;
+				satisfiedNodes++;
 			}
 		}
-		int maxAmount = 300;
-		outputSlot.SetAmount(ptr->data.itemMaker.storedCount);
-		outputSlot.maxAmount = maxAmount;
+		outputSlot.SetAmount(prop->data.itemMaker.storedCount);
+		outputSlot.maxAmount = Constants.consolidatorStorage * Constants.consolidatorStorageUpgradeMod;
 		if (workingIndicator != null)
 		{
-			workingIndicator.SetState(num2 > 0, immediate: false);
+			workingIndicator.SetState(satisfiedNodes > 0, immediate: false);
 		}
 	}
 
@@ -56,10 +55,10 @@ public class ConsolidatorBehaviour : AnimatedMachineBehaviour, IAmMovable
 
 	protected unsafe override bool IsConnected()
 	{
-		Prop* ptr = propHandle.p;
-		for (int i = 0; i < ptr->nodeCount; i++)
+		Prop* prop = propHandle.p;
+		for (int i = 0; i < prop->nodeCount; i++)
 		{
-			if (ptr->getNode(i).p->satisfied)
+			if (prop->getNode(i).p->satisfied)
 			{
 				return true;
 			}
@@ -69,8 +68,8 @@ public class ConsolidatorBehaviour : AnimatedMachineBehaviour, IAmMovable
 
 	protected unsafe override bool IsSatisfied()
 	{
-		Prop* ptr = propHandle.p;
-		return ptr->data.itemMaker.storedCount < ptr->data.itemMaker.maxStored;
+		Prop* prop = propHandle.p;
+		return prop->data.itemMaker.storedCount < prop->data.itemMaker.maxStored;
 	}
 
 	public GameObject GetGameObject()
@@ -85,30 +84,30 @@ public class ConsolidatorBehaviour : AnimatedMachineBehaviour, IAmMovable
 		{
 			return list;
 		}
-		Label label = new Label
+		Label countLabel = new Label
 		{
 			name = "count"
 		};
-		label.AddToClassList("hudtext");
-		_propTooltip.extraContent.Add(label);
-		Label label2 = new Label
+		countLabel.AddToClassList("hudtext");
+		_propTooltip.extraContent.Add(countLabel);
+		Label storedLabel = new Label
 		{
 			name = "stored"
 		};
-		label2.AddToClassList("hudtext");
-		_propTooltip.extraContent.Add(label2);
-		Label label3 = new Label
+		storedLabel.AddToClassList("hudtext");
+		_propTooltip.extraContent.Add(storedLabel);
+		Label fullLabel = new Label
 		{
 			name = "full"
 		};
-		label3.AddToClassList("hudtext");
-		_propTooltip.extraContent.Add(label3);
-		Label label4 = new Label
+		fullLabel.AddToClassList("hudtext");
+		_propTooltip.extraContent.Add(fullLabel);
+		Label nextLabel = new Label
 		{
 			name = "next"
 		};
-		label4.AddToClassList("hudtext");
-		_propTooltip.extraContent.Add(label4);
+		nextLabel.AddToClassList("hudtext");
+		_propTooltip.extraContent.Add(nextLabel);
 		return list;
 	}
 
@@ -120,30 +119,30 @@ public class ConsolidatorBehaviour : AnimatedMachineBehaviour, IAmMovable
 			return;
 		}
 		World world = PiperMain.p.game.world;
-		Prop* ptr = propHandle.p;
-		int connectionCount = ptr->data.itemMaker.connectionCount;
-		_propTooltip.Q<Label>("count").text = $"Connected: {connectionCount} / {ptr->nodeCount}";
-		_propTooltip.Q<Label>("stored").text = $"Stored: {ptr->data.itemMaker.storedCount} / {ptr->data.itemMaker.maxStored}";
-		bool flag = ptr->data.itemMaker.storedCount < ptr->data.itemMaker.maxStored && connectionCount > 0;
+		Prop* prop = propHandle.p;
+		int connectionCount = prop->data.itemMaker.connectionCount;
+		_propTooltip.Q<Label>("count").text = $"Connected: {connectionCount} / {prop->nodeCount}";
+		_propTooltip.Q<Label>("stored").text = $"Stored: {prop->data.itemMaker.storedCount} / {prop->data.itemMaker.maxStored}";
+		bool making = prop->data.itemMaker.storedCount < prop->data.itemMaker.maxStored && connectionCount > 0;
 		string text = "Time until full: Never";
 		if (connectionCount > 0)
 		{
-			int num = ptr->data.itemMaker.maxStored - ptr->data.itemMaker.storedCount;
-			int num2 = (int)(ptr->data.itemMaker.nextMakeTick - world.data.currentTick);
-			int num3 = (int)(1800 / connectionCount * 0.8f);
-			if (ptr->getUpgraded(0))
+			int remaining = prop->data.itemMaker.maxStored - prop->data.itemMaker.storedCount;
+			int ticksUntilNext = (int)(prop->data.itemMaker.nextMakeTick - world.data.currentTick);
+			int ticksPerItem = (int)(1800 / connectionCount * 0.8f);
+			if (prop->getUpgraded(0))
 			{
-				num3 = (int)((float)num3 * 0.8f);
+				ticksPerItem = (int)(ticksPerItem * Constants.consolidatorSpeedUpgradeMod);
 			}
-			int num4 = num3 * (num - 1) + num2;
-			text = ((ptr->data.itemMaker.storedCount != ptr->data.itemMaker.maxStored) ? ("Time until full: " + Utils.formatSecondsAsTime((ulong)num4 / 60uL)) : "Output Full");
+			int ticksUntilFull = ticksPerItem * (remaining - 1) + ticksUntilNext;
+			text = ((prop->data.itemMaker.storedCount != prop->data.itemMaker.maxStored) ? ("Time until full: " + Utils.formatSecondsAsTime((ulong)ticksUntilFull / Constants.TICKS_PER_SECOND)) : "Output Full");
 		}
 		_propTooltip.Q<Label>("full").text = text;
-		Label label = _propTooltip.Q<Label>("next");
-		label.style.display = (flag ? DisplayStyle.Flex : DisplayStyle.None);
-		if (flag)
+		Label nextLabel = _propTooltip.Q<Label>("next");
+		nextLabel.style.display = (making ? DisplayStyle.Flex : DisplayStyle.None);
+		if (making)
 		{
-			label.text = "Time until next: " + Utils.formatSecondsAsTime((ptr->data.itemMaker.nextMakeTick - world.data.currentTick) / 60uL);
+			nextLabel.text = "Time until next: " + Utils.formatSecondsAsTime((prop->data.itemMaker.nextMakeTick - world.data.currentTick) / Constants.TICKS_PER_SECOND);
 		}
 	}
 }

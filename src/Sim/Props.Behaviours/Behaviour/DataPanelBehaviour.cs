@@ -34,33 +34,33 @@ public class DataPanelBehaviour : PropBehaviour
 	public unsafe override void resetVisualisation(bool isNewlyPlacedByPlayer)
 	{
 		base.resetVisualisation(isNewlyPlacedByPlayer);
-		ResearchNodePlacementTrigger[] componentsInChildren = dataRack.GetComponentsInChildren<ResearchNodePlacementTrigger>(includeInactive: true);
-		if (componentsInChildren[0].researchId == ResearchId.Base)
+		ResearchNodePlacementTrigger[] triggers = dataRack.GetComponentsInChildren<ResearchNodePlacementTrigger>(includeInactive: true);
+		if (triggers[0].researchId == ResearchId.Base)
 		{
-			componentsInChildren[0].gameObject.SetActive(value: false);
+			triggers[0].gameObject.SetActive(value: false);
 		}
 		else
 		{
-			componentsInChildren[0].researchId = propHandle.p->data.dataPanel.researchId1;
-			componentsInChildren[0].enablingResearch = LookupEnablingResearch(componentsInChildren[0].researchId);
+			triggers[0].researchId = propHandle.p->data.dataPanel.researchId1;
+			triggers[0].enablingResearch = LookupEnablingResearch(triggers[0].researchId);
 		}
-		if (componentsInChildren[1].researchId == ResearchId.Base)
+		if (triggers[1].researchId == ResearchId.Base)
 		{
-			componentsInChildren[1].gameObject.SetActive(value: false);
-		}
-		else
-		{
-			componentsInChildren[1].researchId = propHandle.p->data.dataPanel.researchId2;
-			componentsInChildren[1].enablingResearch = LookupEnablingResearch(componentsInChildren[1].researchId);
-		}
-		if (componentsInChildren[2].researchId == ResearchId.Base)
-		{
-			componentsInChildren[2].gameObject.SetActive(value: false);
+			triggers[1].gameObject.SetActive(value: false);
 		}
 		else
 		{
-			componentsInChildren[2].researchId = propHandle.p->data.dataPanel.researchId3;
-			componentsInChildren[2].enablingResearch = LookupEnablingResearch(componentsInChildren[2].researchId);
+			triggers[1].researchId = propHandle.p->data.dataPanel.researchId2;
+			triggers[1].enablingResearch = LookupEnablingResearch(triggers[1].researchId);
+		}
+		if (triggers[2].researchId == ResearchId.Base)
+		{
+			triggers[2].gameObject.SetActive(value: false);
+		}
+		else
+		{
+			triggers[2].researchId = propHandle.p->data.dataPanel.researchId3;
+			triggers[2].enablingResearch = LookupEnablingResearch(triggers[2].researchId);
 		}
 		GetComponentInChildren<UpgradeAddPart>(includeInactive: true).SetAllowVisibility(!propHandle.p->getUpgraded(0));
 	}

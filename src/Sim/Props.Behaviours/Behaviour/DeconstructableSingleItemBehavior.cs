@@ -42,13 +42,12 @@ public class DeconstructableSingleItemBehavior : CollectableItemBehavior
 
 	public override void EndVisuals()
 	{
-		GameObject original = takenSystem.gameObject;
-		GameObject gameObject = Object.Instantiate(original, takenSystem.transform.parent);
+		GameObject replacement = Object.Instantiate(takenSystem.gameObject, takenSystem.transform.parent);
 		takenSystem.TriggerSubEmitter(0);
 		takenSystem.transform.SetParent(null);
 		takenSystem.AddComponent<OneTimeParticle>();
 		takenSystem.Stop(withChildren: false);
-		takenSystem = gameObject.GetComponent<ParticleSystem>();
+		takenSystem = replacement.GetComponent<ParticleSystem>();
 		ResetVisuals();
 	}
 
@@ -63,7 +62,7 @@ public class DeconstructableSingleItemBehavior : CollectableItemBehavior
 	public override void UpdateVisuals()
 	{
 		ParticleSystem.EmissionModule emission = takenSystem.emission;
-		emission.rateOverTime = progress * (float)deconParticles;
+		emission.rateOverTime = progress * deconParticles;
 		ParticleSystem.MainModule main = takenSystem.main;
 		Color color = Utils.HSVToRGB(progress * 120f, 1f, 1f);
 		color.a = 0.5f;

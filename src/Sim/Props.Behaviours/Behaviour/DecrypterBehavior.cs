@@ -40,11 +40,11 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 			return list;
 		}
 		addActiveStatusTooltip(_propTooltip);
-		Label label = new Label();
-		label.text = "Input:";
-		label.AddToClassList("hudtext");
-		label.AddToClassList("tooltip-section-header");
-		_propTooltip.Add(label);
+		Label inputHeader = new Label();
+		inputHeader.text = "Input:";
+		inputHeader.AddToClassList("hudtext");
+		inputHeader.AddToClassList("tooltip-section-header");
+		_propTooltip.Add(inputHeader);
 		ConnectionPointStatusElement connectionPointStatusElement = new ConnectionPointStatusElement();
 		connectionPointStatusElement.AddToClassList("tooltip-input-item");
 		connectionPointStatusElement.AddToClassList("tooltip-omni-input-item");
@@ -53,20 +53,20 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 		connectionPointStatusElement.msg = "Not Connected";
 		connectionPointStatusElement.SetCorrectness(correct: false);
 		_propTooltip.Add(connectionPointStatusElement);
-		Label label2 = new Label
+		Label effortLabel = new Label
 		{
 			name = "effort"
 		};
-		label2.AddToClassList("hudtext");
-		_propTooltip.extraContent.Add(label2);
-		VisualElement visualElement = new VisualElement();
-		visualElement.AddToClassList("tooltip-rule");
-		_propTooltip.extraContent.Add(visualElement);
-		Label label3 = new Label();
-		label3.text = "Upgrades:";
-		label3.AddToClassList("hudtext");
-		label3.AddToClassList("tooltip-section-header");
-		_propTooltip.extraContent.Add(label3);
+		effortLabel.AddToClassList("hudtext");
+		_propTooltip.extraContent.Add(effortLabel);
+		VisualElement rule = new VisualElement();
+		rule.AddToClassList("tooltip-rule");
+		_propTooltip.extraContent.Add(rule);
+		Label upgradeHeader = new Label();
+		upgradeHeader.text = "Upgrades:";
+		upgradeHeader.AddToClassList("hudtext");
+		upgradeHeader.AddToClassList("tooltip-section-header");
+		_propTooltip.extraContent.Add(upgradeHeader);
 		_upgradeElements.Clear();
 		foreach (UpgradeSlotPrototype upgradeSlot in PropPrototypes.instance[PropPrototypeId.Decrypter].upgradeSlots)
 		{
@@ -91,29 +91,29 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 		{
 			return;
 		}
-		Prop* ptr = propHandle.p;
-		Node* ptr2 = ptr->getNode(0).p;
-		bool satisfied = ptr2->satisfied;
+		Prop* prop = propHandle.p;
+		Node* node = prop->getNode(0).p;
+		bool satisfied = node->satisfied;
 		_propTooltip.Q<StatusElement>("satisfied").status = (satisfied ? "Active" : "Inactive");
 		_propTooltip.Q<StatusElement>("satisfied").SetCorrectness(satisfied);
-		ConnectionPoint* ptr3 = null;
-		for (int i = 0; i < ptr2->connectionPointCount; i++)
+		ConnectionPoint* inputPoint = null;
+		for (int i = 0; i < node->connectionPointCount; i++)
 		{
-			ConnectionPoint* ptr4 = PiperMain.p.game.world.get(ptr2->getConnectionPoint(i));
-			if (ptr4->connectionType == ConnectionPointType.Input)
+			ConnectionPoint* cp = PiperMain.p.game.world.get(node->getConnectionPoint(i));
+			if (cp->connectionType == ConnectionPointType.Input)
 			{
-				ptr3 = ptr4;
+				inputPoint = cp;
 				break;
 			}
 		}
-		int num = 0;
+		int effort = 0;
 		ConnectionPointStatusElement connectionPointStatusElement = _propTooltip.Q<ConnectionPointStatusElement>(null, "tooltip-omni-input-item");
 		World world = PiperMain.p.game.world;
-		if (ptr3 != null)
+		if (inputPoint != null)
 		{
-			bool flag = ptr3->connectedTo != null;
-			FluidPrototypeId currentItemType = (flag ? world.get(ptr3->connectedTo)->currentItemType : FluidPrototypeId.None);
-			FluidPrototypeId fluidPrototypeId = ((ptr3->staticItemType != 0) ? ptr3->staticItemType : currentItemType);
+			bool connected = inputPoint->connectedTo != null;
+			FluidPrototypeId currentItemType = (connected ? world.get(inputPoint->connectedTo)->currentItemType : FluidPrototypeId.None);
+			FluidPrototypeId fluidPrototypeId = ((inputPoint->staticItemType != 0) ? inputPoint->staticItemType : currentItemType);
 			if (fluidPrototypeId != 0)
 			{
 				connectionPointStatusElement.SetFluid(fluidPrototypeId);
@@ -122,7 +122,7 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 			{
 				connectionPointStatusElement.fluid = "Decrypt Fluid";
 			}
-			if (!flag)
+			if (!connected)
 			{
 				connectionPointStatusElement.msg = "Not Connected";
 				connectionPointStatusElement.SetCorrectness(correct: false);
@@ -142,49 +142,48 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 				connectionPointStatusElement.msg = "Connected";
 				connectionPointStatusElement.SetCorrectness(correct: true);
 			}
-			Constants.decrypterNodeValues.TryGetValue(fluidPrototypeId, out num);
-			if (ptr->getUpgraded(0) && ptr->getUpgradeSatisfied(world, 0))
+			Constants.decrypterNodeValues.TryGetValue(fluidPrototypeId, out effort);
+			if (prop->getUpgraded(0) && prop->getUpgradeSatisfied(world, 0))
 			{
-				num *= 2;
+				effort *= 2;
 			}
-			UpdateFluidListTooltip(_fluidListTooltip, ptr3);
+			UpdateFluidListTooltip(_fluidListTooltip, inputPoint);
 		}
-		_propTooltip.Q<Label>("effort").text = ((!satisfied) ? $"Would contribute {num} effort" : $"Contributing {num} effort");
-		List<UpgradeSlotPrototype> list = PropPrototypes.instance[PropPrototypeId.Decrypter].upgradeSlots;
-		int num2 = 0;
-		foreach (UpgradeSlotPrototype item in list)
+		_propTooltip.Q<Label>("effort").text = ((!satisfied) ? $"Would contribute {effort} effort" : $"Contributing {effort} effort");
+		int upgradeIndex = 0;
+		foreach (UpgradeSlotPrototype upgradeSlot in PropPrototypes.instance[PropPrototypeId.Decrypter].upgradeSlots)
 		{
-			_upgradeElements[num2].SetActive(ptr->getUpgraded(item.group));
-			if (item.nodeIndex >= 0 && ptr->nodeCount > item.nodeIndex)
+			_upgradeElements[upgradeIndex].SetActive(prop->getUpgraded(upgradeSlot.group));
+			if (upgradeSlot.nodeIndex >= 0 && prop->nodeCount > upgradeSlot.nodeIndex)
 			{
-				Node* ptr5 = world.get(ptr->getNode(item.nodeIndex));
-				ConnectionPoint* ptr6 = null;
-				for (int j = 0; j < ptr5->connectionPointCount; j++)
+				Node* upgradeNode = world.get(prop->getNode(upgradeSlot.nodeIndex));
+				ConnectionPoint* upgradeInputPoint = null;
+				for (int j = 0; j < upgradeNode->connectionPointCount; j++)
 				{
-					ConnectionPoint* ptr7 = world.get(ptr5->getConnectionPoint(j));
-					if (ptr7->connectionType == ConnectionPointType.Input)
+					ConnectionPoint* cp = world.get(upgradeNode->getConnectionPoint(j));
+					if (cp->connectionType == ConnectionPointType.Input)
 					{
-						ptr6 = ptr7;
+						upgradeInputPoint = cp;
 						break;
 					}
 				}
-				FluidPrototypeId currentItemType2 = FluidPrototypeId.None;
+				FluidPrototypeId upgradeFluid = FluidPrototypeId.None;
 				string status;
 				bool variantOn;
-				if (ptr6 == null || ptr6->connectedTo == null)
+				if (upgradeInputPoint == null || upgradeInputPoint->connectedTo == null)
 				{
 					status = "Not Connected";
 					variantOn = false;
 				}
 				else
 				{
-					currentItemType2 = world.get(ptr6->connectedTo)->currentItemType;
-					if (currentItemType2 == FluidPrototypeId.None)
+					upgradeFluid = world.get(upgradeInputPoint->connectedTo)->currentItemType;
+					if (upgradeFluid == FluidPrototypeId.None)
 					{
 						status = "Empty Pipe";
 						variantOn = false;
 					}
-					else if (ptr5->satisfied)
+					else if (upgradeNode->satisfied)
 					{
 						status = "Connected";
 						variantOn = true;
@@ -195,40 +194,39 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 						variantOn = false;
 					}
 				}
-				_upgradeElements[num2].SetNodeStatus(currentItemType2, status, variantOn);
+				_upgradeElements[upgradeIndex].SetNodeStatus(upgradeFluid, status, variantOn);
 			}
-			num2++;
+			upgradeIndex++;
 		}
 	}
 
 	public static TooltipElement BuildFluidListTooltip()
 	{
 		TooltipElement tooltipElement = new TooltipElement();
-		Label label = new Label();
-		label.text = "Decrypt Values:";
-		label.AddToClassList("hudtext");
-		label.AddToClassList("tooltip-section-header");
-		tooltipElement.Add(label);
-		VisualElement visualElement = new VisualElement();
-		visualElement.AddToClassList("fluid-list-header");
-		Label label2 = new Label();
-		label2.text = "Fluid";
-		label2.AddToClassList("header-fluid");
-		Label label3 = new Label();
-		label3.text = "Effort";
-		label3.AddToClassList("header-effort");
-		visualElement.Add(label2);
-		visualElement.Add(label3);
-		tooltipElement.Add(visualElement);
-		FluidPrototypeId[] decrypterNodeFluidTypes = Constants.decrypterNodeFluidTypes;
-		foreach (FluidPrototypeId fluidPrototypeId in decrypterNodeFluidTypes)
+		Label heading = new Label();
+		heading.text = "Decrypt Values:";
+		heading.AddToClassList("hudtext");
+		heading.AddToClassList("tooltip-section-header");
+		tooltipElement.Add(heading);
+		VisualElement headers = new VisualElement();
+		headers.AddToClassList("fluid-list-header");
+		Label fluidHeader = new Label();
+		fluidHeader.text = "Fluid";
+		fluidHeader.AddToClassList("header-fluid");
+		Label effortHeader = new Label();
+		effortHeader.text = "Effort";
+		effortHeader.AddToClassList("header-effort");
+		headers.Add(fluidHeader);
+		headers.Add(effortHeader);
+		tooltipElement.Add(headers);
+		foreach (FluidPrototypeId fluidPrototypeId in Constants.decrypterNodeFluidTypes)
 		{
-			int num = Constants.decrypterNodeValues[fluidPrototypeId];
+			int effort = Constants.decrypterNodeValues[fluidPrototypeId];
 			ConnectionPointStatusElement connectionPointStatusElement = new ConnectionPointStatusElement();
 			connectionPointStatusElement.AddToClassList("tooltip-fluid-item");
 			connectionPointStatusElement.direction = "";
 			connectionPointStatusElement.SetFluid(fluidPrototypeId);
-			connectionPointStatusElement.msg = $"{num}";
+			connectionPointStatusElement.msg = $"{effort}";
 			connectionPointStatusElement.SetNeutral();
 			tooltipElement.Add(connectionPointStatusElement);
 		}
@@ -238,13 +236,11 @@ public class DecrypterBehavior : PropBehaviour, IAmMovable
 	public unsafe static void UpdateFluidListTooltip(TooltipElement tooltip, ConnectionPoint* inputPoint)
 	{
 		FluidPrototypeId fluidPrototypeId = ((inputPoint->connectedTo != null) ? PiperMain.p.game.world.get(inputPoint->connectedTo)->currentItemType : FluidPrototypeId.None);
-		List<ConnectionPointStatusElement> list = tooltip.Query<ConnectionPointStatusElement>(null, "tooltip-fluid-item").ToList();
+		List<ConnectionPointStatusElement> entries = tooltip.Query<ConnectionPointStatusElement>(null, "tooltip-fluid-item").ToList();
 		for (int i = 0; i < Constants.decrypterNodeFluidTypes.Length; i++)
 		{
-			FluidPrototypeId fluidPrototypeId2 = Constants.decrypterNodeFluidTypes[i];
-			bool flag = fluidPrototypeId2 == fluidPrototypeId;
-			list[i].SetNeutral();
-			list[i].SetHighlighted(flag);
+			entries[i].SetNeutral();
+			entries[i].SetHighlighted(Constants.decrypterNodeFluidTypes[i] == fluidPrototypeId);
 		}
 	}
 }
