@@ -128,7 +128,7 @@ public class RefreshableLootBehavior : PropBehaviour {
         
         var remaining = prop->data.refreshable.maxAmount - collectedCount;
         
-        var ticksPerItem = 1800 * prop->data.refreshable.amountPerPull;
+        var ticksPerItem = Constants.respawnTicksPerScrap * prop->data.refreshable.amountPerPull;
         var nextIn = ticksPerItem;
         var fullIn = ticksPerItem * remaining;
         if (prop->data.refreshable.nextRefreshTick < ulong.MaxValue) {
@@ -136,7 +136,7 @@ public class RefreshableLootBehavior : PropBehaviour {
             fullIn = nextIn + ticksPerItem * (remaining - 1);
         }
         
-        timeLabel.text = $"Full in {Utils.formatSecondsAsTime(fullIn / 60)}";
-        nextLabel.text = $"Next item in {Utils.formatSecondsAsTime(nextIn / 60)}";
+        timeLabel.text = $"Full in {Utils.formatSecondsAsTime(fullIn / (int)Constants.TICKS_PER_SECOND)}";
+        nextLabel.text = $"Next item in {Utils.formatSecondsAsTime(nextIn / (int)Constants.TICKS_PER_SECOND)}";
     }
 }

@@ -264,7 +264,7 @@ public class SlotCrafterBehavior : AnimatedMachineBehaviour {
 		if (propHandle.p->data.slotCrafter.nextMakeTick >= ulong.MaxValue)
 			return "Idle";
 
-		var seconds = (propHandle.p->data.slotCrafter.nextMakeTick - PiperMain.p.game.world.data.currentTick) / 60.0;
+		var seconds = (propHandle.p->data.slotCrafter.nextMakeTick - PiperMain.p.game.world.data.currentTick) / (double)Constants.TICKS_PER_SECOND;
 		return $"Ready in {Utils.formatSecondsAsTime(seconds)}";
 	}
 }

@@ -162,7 +162,7 @@ public static class WorldLogic
         {
             int interval = (int)(1800 / maker.connectionCount * 0.8f);
             if (prop->getUpgraded(0))
-                interval = (int)(interval * 0.8f);
+                interval = (int)(interval * Constants.consolidatorSpeedUpgradeMod);
             maker.nextMakeTick = now + (ulong)interval;
         }
     }

@@ -38,7 +38,7 @@ public static class PropLogic
                 break;
             case PropPrototypeId.Consolidator:
                 prop->data.itemMaker.nextMakeTick = ulong.MaxValue;
-                prop->data.itemMaker.maxStored = (prop->getUpgraded(0)) ? 300 : 100;
+                prop->data.itemMaker.maxStored = (prop->getUpgraded(0)) ? Constants.consolidatorStorage * Constants.consolidatorStorageUpgradeMod : Constants.consolidatorStorage;
                 break;
             case PropPrototypeId.MattressBurstMaker:
             case PropPrototypeId.MemBooster:
@@ -55,7 +55,7 @@ public static class PropLogic
                 prop->data.unpackerPlatform.nextUnpackTick = world.data.currentTick;
                 prop->data.unpackerPlatform.cycleRunning = false;
                 prop->data.unpackerPlatform.lastEffort = 0;
-                prop->data.unpackerPlatform.lastCycleLength = 54000;
+                prop->data.unpackerPlatform.lastCycleLength = Constants.UNPACKER_CYCLE_LENGTH_MAX;
                 prop->data.unpackerPlatform.resourcesStored = 0;
                 break;
             case PropPrototypeId.UnpackerOutlet:
@@ -433,12 +433,12 @@ public static class PropLogic
                 switch (prop->prototypeId)
                 {
                     case PropPrototypeId.Consolidator:
-                        prop->data.itemMaker.maxStored = 300;
+                        prop->data.itemMaker.maxStored = Constants.consolidatorStorage * Constants.consolidatorStorageUpgradeMod;
                         prop->data.itemMaker.nextMakeTick = ulong.MaxValue;
                         break;
                     case PropPrototypeId.LootablePanel:
                     case PropPrototypeId.OverheadLocker:
-                        prop->data.refreshable.lastOpened = world.data.currentTick + 3600UL;
+                        prop->data.refreshable.lastOpened = world.data.currentTick + Constants.refreshableAutoCloseTime;
                         break;
                     case PropPrototypeId.UnpackerPlatform:
                         if (index == 0)
@@ -468,7 +468,7 @@ public static class PropLogic
             {
                 case PropPrototypeId.Consolidator:
                     tryCollectItems(world, prop);
-                    prop->data.itemMaker.maxStored = 100;
+                    prop->data.itemMaker.maxStored = Constants.consolidatorStorage;
                     prop->data.itemMaker.nextMakeTick = ulong.MaxValue;
                     break;
                 case PropPrototypeId.LootablePanel:
@@ -684,14 +684,14 @@ public static class PropLogic
 
     public static int getAvailableSubstrates(World world)
     {
-        if (world.data.goalData.researchPointsProduced >= 1000f)
+        if (world.data.goalData.researchPointsProduced >= Constants.juicePerSubstrate)
             return 1;
         return 0;
     }
 
     public static double GetSecondsUntilNextSubstrate(World world)
     {
-        float remainingToNextSubstrate = 1000f - world.data.goalData.researchPointsProduced;
+        float remainingToNextSubstrate = Constants.juicePerSubstrate - world.data.goalData.researchPointsProduced;
         float researchPointsPerSecond = calculateResearchPointsProducedPerSecond(world);
         double secondsUntilNextTick = remainingToNextSubstrate / researchPointsPerSecond;
         return secondsUntilNextTick;
@@ -700,7 +700,7 @@ public static class PropLogic
     public static float GetNextSubstrateCompletion(World world)
     {
         return world.data.goalData.researchPointsProduced
-            / 1000f;
+            / Constants.juicePerSubstrate;
     }
 
     public static unsafe void deleteProp(World world, Prop* prop)
@@ -759,7 +759,7 @@ public static class PropLogic
     public static unsafe int calculateBoosterEffort(World world, Prop* platform)
     {
         int effort = 0;
-        float maxDistSq = 20f * 20f;
+        float maxDistSq = Constants.UNPACKER_BOOSTER_MAX_DISTANCE * Constants.UNPACKER_BOOSTER_MAX_DISTANCE;
         for (int i = 0; i < world.props.slabs.size; i++)
         {
             Prop* prop = world.props.slabs.get(i);
@@ -794,9 +794,9 @@ public static class PropLogic
 
     public static int calculateUnpackerCycleLength(int effort)
     {
-        const int minCycleLength = 7200;
-        const int maxCycleLength = 54000;
-        const float effortToReach50Percent = 2400;
+        const int minCycleLength = Constants.UNPACKER_CYCLE_LENGTH_MIN;
+        const int maxCycleLength = Constants.UNPACKER_CYCLE_LENGTH_MAX;
+        const float effortToReach50Percent = Constants.UNPACKER_EFFORT_TO_REACH_50_PERCENT;
         float cycleLengthRange = maxCycleLength - (float)minCycleLength;
         return minCycleLength + (int)(cycleLengthRange * effortToReach50Percent / (effort + effortToReach50Percent));
     }
@@ -956,7 +956,7 @@ public static class PropLogic
 
     public static unsafe Prop* findAvailableOutlet(World world, Prop* platform)
     {
-        float maxDistSq = 20f * 20f;
+        float maxDistSq = Constants.UNPACKER_OUTLET_MAX_DISTANCE * Constants.UNPACKER_OUTLET_MAX_DISTANCE;
         for (int i = 0; i < world.props.slabs.size; i++)
         {
             Prop* prop = world.props.slabs.get(i);

@@ -22,7 +22,7 @@ public class StackOutputSlotContinuous : MachinePart, IInteractable
 
         if (itemAmountContinuousIndicator != null)
         {
-            itemAmountContinuousIndicator.SetState((float)amount / (float)maxAmount);
+            itemAmountContinuousIndicator.SetState((float)amount / maxAmount);
         }
 
         GetComponent<Collider>().enabled = amount > 0;

@@ -78,7 +78,7 @@ public class SectorRowElement : IconStatusRowElement
 			else
 			{
 				ulong remainingTicks = nextLevelUpTick > currentTick ? nextLevelUpTick - currentTick : 0UL;
-				double secs = remainingTicks / 60.0;
+				double secs = remainingTicks / (double)Constants.TICKS_PER_SECOND;
 				valueLabel.text = Utils.formatSecondsAsTimeCompact(secs);
 			}
 		}

@@ -36,7 +36,7 @@ public class RecipeInfoTooltip : TooltipElement
 		if (recipe.requiredFluid != FluidPrototypeId.none)
 			tooltip.AddFluidStatRow("Fluid:", recipe.requiredFluid);
 
-		float craftTimeSeconds = recipe.craftTime / 60f;
+		float craftTimeSeconds = recipe.craftTime / (float)Constants.TICKS_PER_SECOND;
 		tooltip.AddStatRow("Craft time:", $"{craftTimeSeconds:F0}s");
 
 		return tooltip;
