@@ -28,8 +28,8 @@ public class ResearchNodeBehaviour : AnimatedMachineBehaviour
             animator.SetBool("substrateIn", propHandle.p->getUpgraded(0));
         }
 
-        var allConnectionPointHandles = GetComponentsInChildren<ConnectionPointBody>(true);
-        foreach (var connectionPoint in allConnectionPointHandles) {
+        var connectionPointBodies = GetComponentsInChildren<ConnectionPointBody>(true);
+        foreach (var connectionPoint in connectionPointBodies) {
             var requiresItem = connectionPoint.getConnectionPoint()->staticItemType == FluidPrototypeId.None;
             connectionPoint.transform.parent.gameObject.SetActive(!requiresItem);
         }

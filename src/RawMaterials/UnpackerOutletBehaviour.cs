@@ -103,8 +103,8 @@ public class UnpackerOutletBehaviour :PropBehaviour, IInteractable, IAmMovable
 
         updateFluidOnlyNeedTooltip(propHandle, _propTooltip);
         var prop = propHandle.p;
-        var node = prop->nodeCount == 0 || prop->getNode(0).p->satisfied;
-        _propTooltip.Q<Label>("node-disconnected").style.display = node ? DisplayStyle.None : DisplayStyle.Flex;
+        var connected = prop->nodeCount == 0 || prop->getNode(0).p->satisfied;
+        _propTooltip.Q<Label>("node-disconnected").style.display = connected ? DisplayStyle.None : DisplayStyle.Flex;
 
         var storageData = prop->data.unpackerOutlet;
         _propTooltip.Q<Label>("stored").text = $"Stored: {storageData.currentStored} / {storageData.maxStored}";

@@ -78,7 +78,7 @@ public class PropPrototypes
 {
     private class Builder
     {
-        public int nextSlateGroup;
+        public int nextSlotGroup;
         public PropPrototype prototype = new PropPrototype();
 
         public Builder(PropPrototypeId id)
@@ -247,19 +247,19 @@ public class PropPrototypes
 
         public UpgradeSlotGroupBuilder slot(InventoryItemPrototypeId itemType, string desc = "", int quantity = 1, string upgradeName = "", ResearchId researchId = ResearchId.None, float craftSpeedMod = 1f)
         {
-            builder.prototype.upgradeSlots.Add(new UpgradeSlotPrototype { itemType = itemType, desc = desc, group = builder.nextSlateGroup, itemQuantity = quantity, upgradeName = upgradeName, researchId = researchId, craftSpeedMod = craftSpeedMod });
+            builder.prototype.upgradeSlots.Add(new UpgradeSlotPrototype { itemType = itemType, desc = desc, group = builder.nextSlotGroup, itemQuantity = quantity, upgradeName = upgradeName, researchId = researchId, craftSpeedMod = craftSpeedMod });
             return this;
         }
 
         public UpgradeSlotGroupBuilder slotWithNode(InventoryItemPrototypeId itemType, int nodeIndex, string desc = "", int quantity = 1, string upgradeName = "", ResearchId researchId = ResearchId.None, float craftSpeedMod = 1f)
         {
-            builder.prototype.upgradeSlots.Add(new UpgradeSlotPrototype { itemType = itemType, desc = desc, group = builder.nextSlateGroup, itemQuantity = quantity,  upgradeName = upgradeName, researchId = researchId, nodeIndex = nodeIndex, craftSpeedMod = craftSpeedMod });
+            builder.prototype.upgradeSlots.Add(new UpgradeSlotPrototype { itemType = itemType, desc = desc, group = builder.nextSlotGroup, itemQuantity = quantity,  upgradeName = upgradeName, researchId = researchId, nodeIndex = nodeIndex, craftSpeedMod = craftSpeedMod });
             return this;
         }
 
         public Builder build()
         {
-            builder.nextSlateGroup++;
+            builder.nextSlotGroup++;
             return builder;
         }
     }

@@ -98,11 +98,11 @@ public class RecipeSelector : MachinePart, IInteractable, TooltipProvider
 
         bool unlocked = PiperMain.p.game.world.data.researchData.getUnlocked(inventoryProto.recipe.requiredResearch);
 
-        bool isSelected = inventoryProto.recipe.cost > PiperMain.p.game.world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium);
+        bool unaffordable = inventoryProto.recipe.cost > PiperMain.p.game.world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium);
 
         lockedObject.SetActive(!unlocked);
-        unlockedObject.SetActive(unlocked && isSelected);
-        selectedObject.SetActive(unlocked && !isSelected);
+        unlockedObject.SetActive(unlocked && unaffordable);
+        selectedObject.SetActive(unlocked && !unaffordable);
 
     }
 

@@ -26,8 +26,8 @@ public class SourceRemovablePart : MachinePart, IInteractable, IGetHighlighted, 
 
     public string ErrorMessage()
     {
-        PropPrototypeId prop = owner.GetComponent<PropBehaviour>().PropPrototypeId;
-        CollectablePartData data = Constants.multiPartCollectableMap[prop][partIndex];
+        PropPrototypeId prototypeId = owner.GetComponent<PropBehaviour>().PropPrototypeId;
+        CollectablePartData data = Constants.multiPartCollectableMap[prototypeId][partIndex];
 
         if (!PiperMain.p.game.world.data.researchData.getUnlocked(data.requiredResearchId))
         {
@@ -104,8 +104,8 @@ public class SourceRemovablePart : MachinePart, IInteractable, IGetHighlighted, 
         if ((requestedTags & TooltipRequestTags.Normal) == 0)
             return new();
 
-        PropPrototypeId prop = owner.GetComponent<PropBehaviour>().PropPrototypeId;
-        CollectablePartData data = Constants.multiPartCollectableMap[prop][partIndex];
+        PropPrototypeId prototypeId = owner.GetComponent<PropBehaviour>().PropPrototypeId;
+        CollectablePartData data = Constants.multiPartCollectableMap[prototypeId][partIndex];
         _tooltip = PropRefundInfoTooltip.CreateForPart(data.name.FirstCharacterToUpper(), data);
         List<VisualElement> ret = new List<VisualElement>();
         ret.Add(_tooltip);

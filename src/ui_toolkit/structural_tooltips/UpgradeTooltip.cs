@@ -41,9 +41,9 @@ public class UpgradeTooltip : TooltipElement
             tooltip.Add(descriptionLabel);
         }
 
-        VisualElement rule1 = new VisualElement();
-        rule1.AddToClassList("tooltip-rule");
-        tooltip.Add(rule1);
+        VisualElement rule = new VisualElement();
+        rule.AddToClassList("tooltip-rule");
+        tooltip.Add(rule);
 
         // Needs Section
         var needsContainer = new VisualElement();

@@ -139,7 +139,7 @@ public class WorkshopTooltip : TooltipElement
         foreach (var (fluidType, direction) in order)
         {
             int count = counts[(fluidType, direction)];
-            string dirLabel = direction == ConnectionPointType.Input ? "Input" : "Output";
+            string directionName = direction == ConnectionPointType.Input ? "Input" : "Output";
 
             var itemRow = new VisualElement();
             itemRow.AddToClassList("workshop-fluid-item");
@@ -154,9 +154,9 @@ public class WorkshopTooltip : TooltipElement
             nameElement.SetFluid(fluidType);
             itemRow.Add(nameElement);
 
-            var dirLabel2 = new Label { text = $" ({dirLabel})" };
-            dirLabel2.AddToClassList("hudtext");
-            itemRow.Add(dirLabel2);
+            var directionLabel = new Label { text = $" ({directionName})" };
+            directionLabel.AddToClassList("hudtext");
+            itemRow.Add(directionLabel);
         }
     }
 }

@@ -10,7 +10,7 @@ public class QuestLogElement : VisualElement
     public new class UxmlFactory : UxmlFactory<QuestLogElement> { }
     
     private Sequence _tween;
-    private bool visable;
+    private bool visible;
     private bool _isTransitioning;
     private World world => PiperMain.p.game.world;
     
@@ -609,9 +609,9 @@ public class QuestLogElement : VisualElement
         _tween = DOTween.Sequence();
         
         // toggle onscreen/offscreen state
-        visable = !visable;
+        visible = !visible;
 
-        if (visable)
+        if (visible)
         {
             _tween.AppendCallback(SetOnScreen);
             foreach (var child in this.hierarchy.Children())
