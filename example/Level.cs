@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The example's scene: a floor on the attach-surface layer and props of each kind the jobs need, with their editor
+// The example's scene: a floor on the attach-surface layer and a few props of each kind, with their editor
 // settings, placed before PiperMain starts; then a few pipes once the props are in the world.
 public static class Level
 {

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 5, the HUD: tooltips of what the crosshair points at, the quest log and its music, the sector rows.
+// The HUD: tooltips of what the crosshair points at, the quest log and its music, the sector rows.
 public unsafe class HudTests
 {
     private static World world => GameFixture.world;

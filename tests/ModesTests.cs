@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5, the player's hands: each job done by the interaction modes from typed input (aim, keys, mouse) on a booted scene.
+// The player's hands: what the interaction modes do from typed input (aim, keys, mouse) on a booted scene.
 public unsafe class ModesTests
 {
     private static World world => GameFixture.world;

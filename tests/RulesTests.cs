@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: each queued player action applied at the next tick, and the machines running over time.
+// Each queued player action applied at the next tick, and the machines running over time.
 public unsafe class RulesTests
 {
     private static World world => GameFixture.world;
