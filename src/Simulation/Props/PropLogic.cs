@@ -108,11 +108,11 @@ public static class PropLogic
         if (lifeSupport == null)
             return 1e18;
 
-        float juicePerSecond = Math.Min(calculateGoalJuicePerSecond(world, lifeSupport->getHandleToSelf()), 2e6f);
-        double juiceFraction = juicePerSecond / 2e6;
+        float juicePerSecond = Math.Min(calculateGoalJuicePerSecond(world, lifeSupport->getHandleToSelf()), Constants.lifeSupportMaxRequiredGoalJuice);
+        double juiceFraction = juicePerSecond / (double)Constants.lifeSupportMaxRequiredGoalJuice;
 
-        const double best = 2.592e6;
-        const double worst = 1.26144e10;
+        const double best = Constants.lifeSupportInitialTimeRemaining;
+        const double worst = Constants.lifeSupportMaxPossibleTime;
         double interpolatedDecayCycleLength = (best * (1 - juiceFraction)) + (worst * juiceFraction);
         return best / interpolatedDecayCycleLength;
     }
@@ -249,7 +249,7 @@ public static class PropLogic
                     if (goalSinkProp->getUpgraded(1))
                         nodeValue *= 2;
                     for (int d = 0; d < world.data.goalData.substratesClaimed; d++)
-                        nodeValue /= 2.5f;
+                        nodeValue /= Constants.substrateIncrementalIncreaseFactor;
                     juicePerSec += nodeValue;
                 }
             }

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public static class Utils
 {
-    public const int AttachSurfaceLayer = 8;
-    public const int AttachSurfaceMask = 1 << AttachSurfaceLayer;
+    public const int AttachSurfaceLayer = 7;
+    public const int AttachSurfaceMask = Constants.LAYER_ATTACHSURFACE;
     public const int PropsMask = Physics.DefaultRaycastLayers & ~AttachSurfaceMask;
 
     public struct PlacementInfo

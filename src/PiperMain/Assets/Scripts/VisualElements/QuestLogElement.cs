@@ -395,7 +395,7 @@ public class QuestLogElement : VisualElement
         {
             shouldShowLifeSupportProgress = true;
         }
-        addQuestItem("Raise life support to " + Utils.formatSecondsAsTime(3600.0 * 24 * 365 * 100), "",
+        addQuestItem("Raise life support to " + Utils.formatSecondsAsTime(Constants.lifeSupportFirstThresholdTime), "",
             false);
         return true;
     }
